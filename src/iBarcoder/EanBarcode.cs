@@ -213,8 +213,8 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 			double start = (double)mfont.Size;
 			double width = g.MeasureString(inString, mfont).Width;
 			// The font is shrunk one point at a time until the heading fits the barcode width;
-			// start can fall to 1 or below, and then no heading is drawn.
-			while(width > inRect.right - inRect.left){
+			// it stops at 1, and then no heading is drawn.
+			while(width > inRect.right - inRect.left && start > 1){
 				start --;
 				Font stFont = new Font(mfont.Name, (float)start);
 				width = g.MeasureString(inString, stFont).Width;

@@ -22,14 +22,14 @@ namespace iBarcoder
             short bbars = 5;
             short falsen = 0;
 
-            // Fima uses row 1 and Fimb uses row 2, each with six bars. Every other type uses row 0
-            // with five bars.
-            if (mBarcode.type == BarcodeType.Fima)
+            // Fimb uses row 1 and Fimc uses row 2, each with six bars. Fima uses row 0 with five
+            // bars.
+            if (mBarcode.type == BarcodeType.Fimb)
             {
                 bbars = 6;
                 falsen = 1;
             }
-            if (mBarcode.type == BarcodeType.Fimb)
+            if (mBarcode.type == BarcodeType.Fimc)
             {
                 bbars = 6;
                 falsen = 2;

@@ -351,6 +351,9 @@ g.DrawString(data[11].ToString(),  tmpFont, new SolidBrush(mcolor), (float)p.x, 
 			// учет ISBN/ISSN, значения которых имеют длину 10 симоловов
 			if(mBarcode.type == BarcodeType.ISBN || mBarcode.type == BarcodeType.ISSN)
 				strLen += 3;
+			// ISMN data follows the 4-digit prefix "9790".
+			if(mBarcode.type == BarcodeType.ISMN)
+				strLen += 4;
 
 			for(int i = 1; i <= mBarcode.data.Length; i++){
 				if(mBarcode.data[i - 1] < '0' || mBarcode.data[i - 1] > '9')
