@@ -248,6 +248,9 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 			bOk = base.drawBarcode(g);
 			// возврат к первоначальному виду штрих-кода
 			mBarcode = barcode;
+			// Bad data draws no heading; its prefixed data may be too short for the check below.
+			if(!bOk)
+				return bOk;
 
 			// рисование стартового обозначения для штрих-кода
 			int checkSum = 0;
@@ -305,10 +308,10 @@ g.DrawString(inString, tFont, new SolidBrush(mcolor), (float)pt.x, (float)pt.y);
 			if(mBarcode.data.Length < total)
 				return "";
 			string outString = mBarcode.type == BarcodeType.ISMN ? "0" + mBarcode.data.Substring(0, total) : mBarcode.data.Substring(0, total);
-			// Digits are weighted by position 1..9 and summed modulo 11; a remainder of 10 keeps
+			// Digits are weighted by position 1..total and summed modulo 11; a remainder of 10 keeps
 			// 'X'. The row of kdel chosen by isbnFormat gives the positions after which a hyphen
 			// is inserted, shifted by the hyphens already added.
-			for(int i = 1, j = 0; i <= 9; i++){
+			for(int i = 1, j = 0; i <= total; i++){
 				// расчет контрольного числа
 				summ += (mBarcode.data[i - 1]  - '0') * i;
 				// если требуется - вставка '-' в необходимые места

@@ -35,11 +35,16 @@ namespace iBarcoder
 				barH -= (float)mfont.GetHeight(g);
 				drawText(g, data);
 			}
+			// Crisp edges: readers compare each element with its neighbours, and anti-aliased
+			// edges blur the narrow ones.
+			System.Drawing.Drawing2D.SmoothingMode smoothing = g.SmoothingMode;
+			g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
 			for(int i = 0; i < data.Length; i++){
 				pt = drawSymbol(g, pt, data[i], barH);
 				// intercharacter gap: one narrow space
 				pt.x += mBarcode.spaceW;
 			}
+			g.SmoothingMode = smoothing;
 			return true;
 		}
 
