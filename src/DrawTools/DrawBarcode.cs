@@ -518,26 +518,10 @@ namespace DrawTools
 				mBarcode.isbnFormat = (eformat)e.Value;
 				break;
 			case "UseTemplate":
-				mUseTemplate = (bool)e.Value;
-				// Turning the template on stores the current data in mSaveData first, and the data
-				// is then replaced by the template text.
-				if (mUseTemplate)
-				{
-					mSaveData = mBarcode.data;
-				    mBarcode.data = setDataTemplate();
-                }
-			    else
-				{
-					mBarcode.data = setDataTemplate();
-				}
-				refreshProperties();
+				UseTemplate = (bool)e.Value;
 				break;
 			case "Template":
-				mTemplate = (QRCodeTemplate)e.Value;
-				// Changing the template overwrites the barcode data immediately. The grid is then
-				// rebuilt so the Template entry stays in step.
-				mBarcode.data = setDataTemplate();
-				refreshProperties();
+				Template = (QRCodeTemplate)e.Value;
 				break;
 			case "Enabled":
 				// The export index fields are added or removed before mSequence.enabled changes.
@@ -601,8 +585,16 @@ namespace DrawTools
 			clone.TextColor = TextColor;
 			clone.TextFont = TextFont;
 			clone.PenWidth = PenWidth;
-			clone.barcode = barcode;
-			clone.sequence = sequence;
+			// The constructor copied the barcode; the sequence is copied too, so the clone shares
+			// neither with this element.
+			using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
+			{
+				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
+					new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+				formatter.Serialize(stream, sequence);
+				stream.Position = 0;
+				clone.sequence = (Sequence)formatter.Deserialize(stream);
+			}
 			clone.resolution = resolution;
 			clone.startindex = startindex;
 			clone.endindex = endindex;
@@ -750,11 +742,47 @@ namespace DrawTools
 
 		[Description("ISBN/ISSN uppern string  format"),
 		Category("Barcode Settings"), DisplayName("Format")]
-		public eprefix Format
+		public eformat Format
 		{
-			get {return mBarcode.attachment;}
+			get {return mBarcode.isbnFormat;}
 
-			set	{mBarcode.attachment = value;}
+			set	{mBarcode.isbnFormat = value;}
+		}
+
+		[Browsable(false)]
+		public bool UseTemplate
+		{
+			get { return mUseTemplate; }
+			set
+			{
+				mUseTemplate = value;
+				// Turning the template on stores the current data in mSaveData first, and the data
+				// is then replaced by the template text; turning it off gives the stored data back.
+				if (mUseTemplate)
+				{
+					mSaveData = mBarcode.data;
+				    mBarcode.data = setDataTemplate();
+                }
+			    else if (mSaveData != null)
+				{
+					mBarcode.data = mSaveData;
+				}
+				refreshProperties();
+			}
+		}
+
+		[Browsable(false)]
+		public QRCodeTemplate Template
+		{
+			get { return mTemplate; }
+			set
+			{
+				mTemplate = value;
+				// Changing the template overwrites the barcode data immediately. The grid is then
+				// rebuilt so the Template entry stays in step.
+				mBarcode.data = setDataTemplate();
+				refreshProperties();
+			}
 		}
 
 		// Custom Properties that will show up in the Property Grid

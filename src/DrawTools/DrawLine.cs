@@ -31,8 +31,10 @@ namespace DrawTools
 
 		private void AddLineProperties()
 		{
-			mProperties.Properties.Add(new PropertySpec("StartPoint", typeof(PointF), "\rObject Settings", "Line Start Point", startPoint));
-			mProperties.Properties.Add(new PropertySpec("EndPoint", typeof(PointF), "\rObject Settings", "Line End Point", endPoint));
+			mProperties.Properties.Add(new PropertySpec("StartPoint", typeof(PointF), "\rObject Settings", "Line Start Point", startPoint,
+				typeof(PointFTypeEditor), typeof(RectFTypeConverter)));
+			mProperties.Properties.Add(new PropertySpec("EndPoint", typeof(PointF), "\rObject Settings", "Line End Point", endPoint,
+				typeof(PointFTypeEditor), typeof(RectFTypeConverter)));
 		}
 
 		protected override void bag1_GetValue(object sender, PropertySpecEventArgs e)

@@ -185,35 +185,52 @@ namespace DrawTools
 		/// </summary>
 		private void propertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
 		{
-			RecordGridChange(e.ChangedItem.PropertyDescriptor.Name, e.OldValue);
+			GridValueChanged(e.ChangedItem.PropertyDescriptor.Name, e.OldValue);
+		}
+
+		/// <summary>
+		/// After the grid changed the entry name of the selected objects: records the command that
+		/// undoes it, then shows the change.
+		/// </summary>
+		public void GridValueChanged(string name, object oldValue)
+		{
+			RecordGridChange(name, oldValue);
 			SetDirty();
 			UpdateGrid();
 			drawArea.InvalidateArea();
 		}
 
-		public void RecordGridChange(string name, object oldValue)
+		/// <summary>
+		/// Copies of the selection holding the old value. With several objects of different values
+		/// the grid gives no old value; the copies taken before the change hold each one's own.
+		/// </summary>
+		private DrawObject[] Clones(object oldValue, string label)
 		{
-			GraphicsList list = drawArea.GraphicsList;
+			return oldValue == null ? gridBefore : drawArea.GraphicsList.GetSelectedObjectsClone(oldValue, label);
+		}
+
+		private void RecordGridChange(string name, object oldValue)
+		{
 			UndoCommand command = null;
 			switch (name)
 			{
 				case "Color":
-					command = new ForeColorFramesCommand(list.GetSelectedObjectsClone(oldValue, "Color"));
+					command = new ForeColorFramesCommand(Clones(oldValue, "Color"));
 					break;
 				case "BackColor":
-					command = new BackColorFramesCommand(list.GetSelectedObjectsClone(oldValue, "bgColor"));
+					command = new BackColorFramesCommand(Clones(oldValue, "bgColor"));
 					break;
 				case "PenWidth":
-					command = new PenWidthFramesCommand(list.GetSelectedObjectsClone(oldValue, "PenWidth"));
+					command = new PenWidthFramesCommand(Clones(oldValue, "PenWidth"));
 					break;
 				case "TextColor":
-					command = new TextColorFramesCommand(list.GetSelectedObjectsClone(oldValue, "TextColor"));
+					command = new TextColorFramesCommand(Clones(oldValue, "TextColor"));
 					break;
 				case "TextFont":
-					command = new TextFontFramesCommand(list.GetSelectedObjectsClone(oldValue, "TextFont"));
+					command = new TextFontFramesCommand(Clones(oldValue, "TextFont"));
 					break;
 				case "Text":
-					command = new TextFramesCommand(list.GetSelectedObjectsClone(oldValue, "Text"));
+					command = new TextFramesCommand(Clones(oldValue, "Text"));
 					break;
 				case "HorizontalAlignment":
 					command = new ChangeTextAlignHCommand(gridBefore);

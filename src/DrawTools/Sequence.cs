@@ -68,8 +68,8 @@ namespace DrawTools
 					data = 	counter.preamble + data.Substring( k ) + counter.postamble;
 				}
 			}
-			else{  //  textFile
-				data =  readDataFile( inCount );
+			else{  //  textFile, from the entry the offset names (1 is the first)
+				data =  readDataFile( inCount + mTextFile.start - 1 );
 			}
 			return data;
 		}
