@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DrawTools;
@@ -23,6 +24,22 @@ namespace DrawTools.Tests
 		public static MouseEventArgs Mouse(MouseButtons button, int x, int y)
 		{
 			return new MouseEventArgs(button, 1, x, y, 0);
+		}
+
+		/// <summary>
+		/// What the property grid does with an entry of an object's bag.
+		/// </summary>
+		public static void SetInGrid(Form1 form, DrawObject o, string name, object value)
+		{
+			PropertyDescriptor entry = TypeDescriptor.GetProperties(o.mProperties)[name];
+			object old = entry.GetValue(o.mProperties);
+			entry.SetValue(o.mProperties, value);
+			form.GridValueChanged(name, old);
+		}
+
+		public static object InGrid(DrawObject o, string name)
+		{
+			return TypeDescriptor.GetProperties(o.mProperties)[name].GetValue(o.mProperties);
 		}
 
 		public static void Drag(Tool tool, int x1, int y1, int x2, int y2)

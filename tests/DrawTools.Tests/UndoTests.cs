@@ -11,23 +11,7 @@ namespace DrawTools.Tests
 	/// </summary>
 	public class UndoTests
 	{
-		/// <summary>
-		/// What the property grid does with an entry of the selected object's bag.
-		/// </summary>
-		private static void SetInGrid(Form1 form, DrawObject o, string name, object value)
-		{
-			PropertyDescriptor entry = TypeDescriptor.GetProperties(o.mProperties)[name];
-			object old = entry.GetValue(o.mProperties);
-			entry.SetValue(o.mProperties, value);
-			form.GridValueChanged(name, old);
-		}
-
-		private static object InGrid(DrawObject o, string name)
-		{
-			return TypeDescriptor.GetProperties(o.mProperties)[name].GetValue(o.mProperties);
-		}
-
-		private static T Select<T>(Form1 form, T o) where T : DrawObject
+		internal static T Select<T>(Form1 form, T o) where T : DrawObject
 		{
 			form.DrawArea.GraphicsList.Add(o);
 			form.DrawArea.Select(o);
@@ -41,12 +25,12 @@ namespace DrawTools.Tests
 			Form1 form = TestCanvas.NewWindow();
 			DrawRectangle rect = Select(form, new DrawRectangle(form.DrawArea, 96, 48, 96, 48));
 
-			SetInGrid(form, rect, "Color", Color.Red);
-			SetInGrid(form, rect, "BackColor", Color.Yellow);
-			SetInGrid(form, rect, "Text", "Hello");
-			SetInGrid(form, rect, "HorizontalAlignment", StringAlignment.Far);
+			TestCanvas.SetInGrid(form, rect, "Color", Color.Red);
+			TestCanvas.SetInGrid(form, rect, "BackColor", Color.Yellow);
+			TestCanvas.SetInGrid(form, rect, "Text", "Hello");
+			TestCanvas.SetInGrid(form, rect, "HorizontalAlignment", StringAlignment.Far);
 			// in inches: one inch is 96 logical units here
-			SetInGrid(form, rect, "Rectangle", new RectangleF(0.5f, 0.25f, 2, 1));
+			TestCanvas.SetInGrid(form, rect, "Rectangle", new RectangleF(0.5f, 0.25f, 2, 1));
 			Assert.Equal(new RectangleF(48, 24, 192, 96), rect.GetRect);
 			Assert.Equal("Undo Resize Object", form.undoManager.UndoText);
 
@@ -80,8 +64,8 @@ namespace DrawTools.Tests
 			form.UpdateGrid();
 
 			// the grid shows inches rounded to 3 places; undo gives back the exact width
-			Assert.Equal(0.013, InGrid(barcode, "BarWidth"));
-			SetInGrid(form, barcode, "BarWidth", 0.02);
+			Assert.Equal(0.013, TestCanvas.InGrid(barcode, "BarWidth"));
+			TestCanvas.SetInGrid(form, barcode, "BarWidth", 0.02);
 			Assert.Equal(0.02, barcode.BarWidth, 6);
 			form.Undo();
 			Assert.Equal(0.0134, barcode.BarWidth);
@@ -89,22 +73,22 @@ namespace DrawTools.Tests
 			Assert.Equal(0.02, barcode.BarWidth, 6);
 
 			// a type change rebuilds the entries, and so does its undo
-			SetInGrid(form, barcode, "Type", BarcodeType.Code39);
+			TestCanvas.SetInGrid(form, barcode, "Type", BarcodeType.Code39);
 			Assert.NotNull(TypeDescriptor.GetProperties(barcode.mProperties)["CharacterGap"]);
 			form.Undo();
 			Assert.Equal(BarcodeType.UPC_A, barcode.Type);
 			Assert.Null(TypeDescriptor.GetProperties(barcode.mProperties)["CharacterGap"]);
 
-			SetInGrid(form, barcode, "Type", BarcodeType.ISBN);
-			SetInGrid(form, barcode, "Format", eformat.f2_5_2);
+			TestCanvas.SetInGrid(form, barcode, "Type", BarcodeType.ISBN);
+			TestCanvas.SetInGrid(form, barcode, "Format", eformat.f2_5_2);
 			Assert.Equal(eformat.f2_5_2, barcode.Format);
 			form.Undo();
 			Assert.Equal(eformat.f1_7_1, barcode.barcode.isbnFormat);
 
-			SetInGrid(form, barcode, "Type", BarcodeType.QRCode);
-			SetInGrid(form, barcode, "UseTemplate", true);
+			TestCanvas.SetInGrid(form, barcode, "Type", BarcodeType.QRCode);
+			TestCanvas.SetInGrid(form, barcode, "UseTemplate", true);
 			Assert.Equal("http://www.mysite.com", barcode.Data);
-			SetInGrid(form, barcode, "Template", QRCodeTemplate.Phone);
+			TestCanvas.SetInGrid(form, barcode, "Template", QRCodeTemplate.Phone);
 			Assert.Equal("tel:PhoneNumber", barcode.Data);
 			form.Undo();
 			Assert.Equal("http://www.mysite.com", barcode.Data);
@@ -113,9 +97,9 @@ namespace DrawTools.Tests
 			Assert.Equal("12345678901", barcode.Data);
 
 			// a value the barcode refuses leaves the old one
-			SetInGrid(form, barcode, "CounterSameValue", 0);
+			TestCanvas.SetInGrid(form, barcode, "CounterSameValue", 0);
 			Assert.Equal(1, barcode.CounterSameValue);
-			SetInGrid(form, barcode, "CounterSameValue", 2);
+			TestCanvas.SetInGrid(form, barcode, "CounterSameValue", 2);
 			form.Undo();
 			Assert.Equal(1, barcode.CounterSameValue);
 		}
