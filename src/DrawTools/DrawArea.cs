@@ -248,7 +248,8 @@ namespace DrawTools
 
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			tools[(int)activeTool].OnKeyDown(e);
+			if (!owner.CanvasShortcut(e.KeyData))
+				tools[(int)activeTool].OnKeyDown(e);
 			owner.UpdateGrid();
 		}
 	}

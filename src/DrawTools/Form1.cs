@@ -120,11 +120,38 @@ namespace DrawTools
 			DrawArea.DrawToolType.Pointer, DrawArea.DrawToolType.Rectangle, DrawArea.DrawToolType.Ellipse,
 			DrawArea.DrawToolType.Line, DrawArea.DrawToolType.Barcode, DrawArea.DrawToolType.Rotate };
 
-		private static ToolStripMenuItem Item(string text, Keys keys, EventHandler handler)
+		/// <summary>
+		/// Keys that the grid's text boxes use too: they reach these items only from the canvas.
+		/// </summary>
+		private static readonly Keys[] CanvasKeys = { Keys.Control | Keys.Z, Keys.Control | Keys.Y,
+			Keys.Control | Keys.C, Keys.Control | Keys.V, Keys.Control | Keys.A };
+		private System.Collections.Generic.Dictionary<Keys, ToolStripMenuItem> canvasShortcuts =
+			new System.Collections.Generic.Dictionary<Keys, ToolStripMenuItem>();
+
+		private ToolStripMenuItem Item(string text, Keys keys, EventHandler handler)
 		{
 			ToolStripMenuItem item = new ToolStripMenuItem(text, null, handler);
-			item.ShortcutKeys = keys;
+			if (Array.IndexOf(CanvasKeys, keys) >= 0)
+			{
+				item.ShortcutKeyDisplayString = "Ctrl+" + (keys & Keys.KeyCode);
+				canvasShortcuts[keys] = item;
+			}
+			else
+				item.ShortcutKeys = keys;
 			return item;
+		}
+
+		/// <summary>
+		/// Carries out the menu item of a key pressed on the canvas; false when there is none.
+		/// </summary>
+		public bool CanvasShortcut(Keys keys)
+		{
+			ToolStripMenuItem item;
+			if (!canvasShortcuts.TryGetValue(keys, out item))
+				return false;
+			if (item.Enabled)
+				item.PerformClick();
+			return true;
 		}
 
 		private void MakeToolBar()
@@ -185,52 +212,46 @@ namespace DrawTools
 		/// </summary>
 		private void propertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
 		{
-			GridValueChanged(e.ChangedItem.PropertyDescriptor.Name, e.OldValue);
+			GridValueChanged(e.ChangedItem.PropertyDescriptor.Name);
 		}
 
 		/// <summary>
 		/// After the grid changed the entry name of the selected objects: records the command that
-		/// undoes it, then shows the change.
+		/// undoes it, then shows the change. The command holds the copies of the selection taken
+		/// before the change (Mono's grid reports the new value as the old one).
 		/// </summary>
-		public void GridValueChanged(string name, object oldValue)
+		public void GridValueChanged(string name)
 		{
-			RecordGridChange(name, oldValue);
+			RecordGridChange(name);
 			SetDirty();
-			UpdateGrid();
+			// Refresh keeps the grid's place; it reads the entries again, rebuilt or not.
+			propertyGrid.Refresh();
+			gridBefore = drawArea.GraphicsList.GetSelectedObjectsClone();
 			drawArea.InvalidateArea();
 		}
 
-		/// <summary>
-		/// Copies of the selection holding the old value. With several objects of different values
-		/// the grid gives no old value; the copies taken before the change hold each one's own.
-		/// </summary>
-		private DrawObject[] Clones(object oldValue, string label)
-		{
-			return oldValue == null ? gridBefore : drawArea.GraphicsList.GetSelectedObjectsClone(oldValue, label);
-		}
-
-		private void RecordGridChange(string name, object oldValue)
+		private void RecordGridChange(string name)
 		{
 			UndoCommand command = null;
 			switch (name)
 			{
 				case "Color":
-					command = new ForeColorFramesCommand(Clones(oldValue, "Color"));
+					command = new ForeColorFramesCommand(gridBefore);
 					break;
 				case "BackColor":
-					command = new BackColorFramesCommand(Clones(oldValue, "bgColor"));
+					command = new BackColorFramesCommand(gridBefore);
 					break;
 				case "PenWidth":
-					command = new PenWidthFramesCommand(Clones(oldValue, "PenWidth"));
+					command = new PenWidthFramesCommand(gridBefore);
 					break;
 				case "TextColor":
-					command = new TextColorFramesCommand(Clones(oldValue, "TextColor"));
+					command = new TextColorFramesCommand(gridBefore);
 					break;
 				case "TextFont":
-					command = new TextFontFramesCommand(Clones(oldValue, "TextFont"));
+					command = new TextFontFramesCommand(gridBefore);
 					break;
 				case "Text":
-					command = new TextFramesCommand(Clones(oldValue, "Text"));
+					command = new TextFramesCommand(gridBefore);
 					break;
 				case "HorizontalAlignment":
 					command = new ChangeTextAlignHCommand(gridBefore);

@@ -32,9 +32,8 @@ namespace DrawTools.Tests
 		public static void SetInGrid(Form1 form, DrawObject o, string name, object value)
 		{
 			PropertyDescriptor entry = TypeDescriptor.GetProperties(o.mProperties)[name];
-			object old = entry.GetValue(o.mProperties);
 			entry.SetValue(o.mProperties, value);
-			form.GridValueChanged(name, old);
+			form.GridValueChanged(name);
 		}
 
 		public static object InGrid(DrawObject o, string name)
