@@ -546,6 +546,7 @@ namespace DrawTools
 		private void PrintPreview()
 		{
 			PrintPreviewDialog dialog = new PrintPreviewDialog();
+			dialog.Size = new Size(700, 850);
 			dialog.Document = MakePrintDocument();
 			dialog.ShowDialog(this);
 		}

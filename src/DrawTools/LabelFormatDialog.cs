@@ -102,6 +102,11 @@ namespace DrawTools
 			return value.ToString(CultureInfo.InvariantCulture);
 		}
 
+		private static string Num(float value)
+		{
+			return value.ToString(CultureInfo.InvariantCulture);
+		}
+
 		/// <summary>
 		/// The format the fields describe, in the custom category; throws FormatException on a bad
 		/// number.
