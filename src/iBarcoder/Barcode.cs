@@ -167,6 +167,25 @@ namespace iBarcoder
 		{
 			return new MacRect();
 		}
+		/// <summary>
+		/// The rectangle of a symbol width by height inches, with the margin; a negative width
+		/// (bad data) takes the width of the error text, measured in inches.
+		/// </summary>
+		protected MacRect symbolRect( Graphics g, double width, double height )
+		{
+			if ( width < 0 )
+			{
+				GraphicsState state = g.Save();
+				g.PageUnit = GraphicsUnit.Inch;
+				g.PageScale = 1;
+				width = g.MeasureString( getBarMark() + " Incorrect Data", mfont ).Width;
+				g.Restore( state );
+			}
+			MacRect r = new MacRect();
+			// top, left, bottom, right
+			r.setRect( - gBarRectMargin, - gBarRectMargin, height + gBarRectMargin, width + gBarRectMargin );
+			return r;
+		}
 		virtual public void setFont( Font infont )
 		{
 			if ( infont != null ){

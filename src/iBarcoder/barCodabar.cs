@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -150,23 +149,8 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect(Graphics g)
 		{
-			MacRect r = new MacRect();
-			double height = mBarcode.barH;
-			double width = 0;
-
 			string data = prepareData();
-			if(data != null)
-				width = calcBarcodeWidth(data);
-			else{
-				GraphicsState curGraphicsMode = g.Save();
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				width = g.MeasureString(getBarMark() + " Incorrect Data", mfont).Width;
-				g.Restore(curGraphicsMode);
-			}
-			// top, left, bottom, right
-			r.setRect(-gBarRectMargin, -gBarRectMargin, height + gBarRectMargin, width + gBarRectMargin);
-			return r;
+			return symbolRect(g, data != null ? calcBarcodeWidth(data) : -1, mBarcode.barH);
 		}
 
 		protected override string getBarMark()

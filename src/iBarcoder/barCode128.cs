@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -188,28 +187,8 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect( Graphics g )
 		{
-			MacRect r = new MacRect();
-			double height = mBarcode.barH;
-			double width = 0;
-
 			List<int> codes = encode( mBarcode.data );
-			if ( codes != null )
-				width = calcBarcodeWidth( codes );
-			else
-			{
-				// calculations in Inch scale
-				GraphicsState curGraphicsMode = g.Save();
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				width = g.MeasureString( getBarMark() + " Incorrect Data", mfont ).Width;
-				g.Restore( curGraphicsMode );
-			}
-			// top, left, bottom, right
-			r.setRect( - gBarRectMargin,
-					   - gBarRectMargin,
-					   height + gBarRectMargin,
-					   width + gBarRectMargin );
-			return r;
+			return symbolRect( g, codes != null ? calcBarcodeWidth( codes ) : -1, mBarcode.barH );
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -182,38 +181,8 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect( Graphics g )
 		{
-			MacRect r = new MacRect();
-
-			double height = mBarcode.barH;
-			double width = 0;
 			string data = prepareData();
-
-			if ( data != null )
-			{
-				width = calcBarcodeWidth( data );
-			}else{
-				// With invalid data the width is the width of the error text measured in inches,
-				// with the Graphics state saved and restored around it.
-				GraphicsState curGraphicsMode = g.Save();
-
-				// calculations in Inch scale
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				string err = getBarMark() + " Incorrect Data";
-
-				width = g.MeasureString( err, mfont ).Width;
-
-				// restore measure pagescale
-				//
-				g.Restore( curGraphicsMode );
-			}
-			// top, left, bottom, right
-			r.setRect( - gBarRectMargin,
-					   - gBarRectMargin,
-					   height + gBarRectMargin,
-					   width + gBarRectMargin );
-
-			return r;
+			return symbolRect( g, data != null ? calcBarcodeWidth( data ) : -1, mBarcode.barH );
 		}
 
 		protected override string getBarMark()

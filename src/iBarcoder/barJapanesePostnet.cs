@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -104,38 +103,14 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect( Graphics g )
 		{
-			MacRect r = new MacRect();
-
-			double height = LONG_H;
-			double width = 0;
-
+			double width = -1;
 			if ( prepareData() != null )
 			{
 				// start (2 bars), 21 characters of 3 bars, stop (2 bars); the last bar has no gap after it
 				int bars = startBars.Length + ( DATA_LENGTH + 1 ) * 3 + stopBars.Length;
 				width = ( bars - 1 ) * PITCH + BAR_W;
 			}
-			else
-			{
-				GraphicsState curGraphicsMode = g.Save();
-
-				// calculations in Inch scale
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				string err = getBarMark() + " Incorrect Data";
-
-				width = g.MeasureString( err, mfont ).Width;
-
-				// restore measure pagescale
-				g.Restore( curGraphicsMode );
-			}
-			// top, left, bottom, right
-			r.setRect( - gBarRectMargin,
-					   - gBarRectMargin,
-					   height + gBarRectMargin,
-					   width + gBarRectMargin );
-
-			return r;
+			return symbolRect( g, width, LONG_H );
 		}
 
 		private static readonly int[] startBars = { L, D };

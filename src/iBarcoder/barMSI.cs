@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -120,24 +119,13 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect(Graphics g)
 		{
-			MacRect r = new MacRect();
-			double height = mBarcode.barH;
-			double width = 0;
-
+			double width = -1;
 			if(veryfyData()){
 				// the stop's two bars and one space leave one bar width adjust
 				int modules = MSI_START_MODULES + MSI_DIGIT_MODULES * prepareData().Length + MSI_STOP_MODULES;
 				width = modules * (mBarcode.barW + mBarcode.spaceW) / 2 + (mBarcode.barW - mBarcode.spaceW) / 2;
-			}else{
-				GraphicsState curGraphicsMode = g.Save();
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				width = g.MeasureString(getBarMark() + " Incorrect Data", mfont).Width;
-				g.Restore(curGraphicsMode);
 			}
-			// top, left, bottom, right
-			r.setRect(-gBarRectMargin, -gBarRectMargin, height + gBarRectMargin, width + gBarRectMargin);
-			return r;
+			return symbolRect(g, width, mBarcode.barH);
 		}
 
 		protected override string getBarMark()

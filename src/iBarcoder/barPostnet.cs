@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -72,36 +71,14 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect( Graphics g )
 		{
-			MacRect r = new MacRect();
-
-			double height = POSTNET_FULL_BAR;
-			double width = 0;
-
+			double width = -1;
 			if ( veryfyData() )
 			{
 				// two frame bars and five bars for each digit and the check digit
 				int bars = 5 * ( mBarcode.data.Length + 1 ) + 2;
 				width = ( bars - 1 ) * POSTNET_PITCH + POSTNET_BAR_WIDTH;
-			}else{
-				GraphicsState curGraphicsMode = g.Save();
-
-				// calculations in Inch scale
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				string err = getBarMark() + " Incorrect Data";
-
-				width = g.MeasureString( err, mfont ).Width;
-
-				// restore measure pagescale
-				g.Restore( curGraphicsMode );
 			}
-			// top, left, bottom, right
-			r.setRect( - gBarRectMargin, 
-					   - gBarRectMargin, 
-					   height + gBarRectMargin, 
-					   width + gBarRectMargin );
-
-			return r;
+			return symbolRect( g, width, POSTNET_FULL_BAR );
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -141,7 +140,6 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect(Graphics g)
 		{
-			MacRect r = new MacRect();
 			double m = (mBarcode.barW + mBarcode.spaceW) / 2;
 			double width = UPCEWidth * m;
 			double height = mBarcode.barH;
@@ -161,16 +159,9 @@ namespace iBarcoder
 					width += 32 * m;
 				else if(len == 12)
 					width += 57 * m;
-			}else{
-				GraphicsState curGraphicsMode = g.Save();
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				width = g.MeasureString(getBarMark() + " Incorrect Data", mfont).Width;
-				g.Restore(curGraphicsMode);
-			}
-			// top, left, bottom, right
-			r.setRect(-gBarRectMargin, -gBarRectMargin, height + gBarRectMargin, width + gBarRectMargin);
-			return r;
+			}else
+				width = -1;
+			return symbolRect(g, width, height);
 		}
 
 		protected override string getBarMark()

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace iBarcoder
 {
@@ -217,37 +216,8 @@ namespace iBarcoder
 
 		public override MacRect getBarcodeRect(Graphics g)
 		{
-			MacRect r = new MacRect();
-
-			double height = IMB_FULL_HEIGHT;
-			double width = 0;
-
-			if (encode(mBarcode.data) != null)
-			{
-				width = (IMB_BAR_COUNT - 1) * IMB_BAR_PITCH + IMB_BAR_WIDTH;
-			}
-			else
-			{
-				// With invalid data the width is the width of the error text measured in inches.
-				GraphicsState curGraphicsMode = g.Save();
-
-				// calculations in Inch scale
-				g.PageUnit = GraphicsUnit.Inch;
-				g.PageScale = 1;
-				string err = getBarMark() + " Incorrect Data";
-
-				width = g.MeasureString(err, mfont).Width;
-
-				// restore measure pagescale
-				g.Restore(curGraphicsMode);
-			}
-			// top, left, bottom, right
-			r.setRect(-gBarRectMargin,
-					  -gBarRectMargin,
-					  height + gBarRectMargin,
-					  width + gBarRectMargin);
-
-			return r;
+			double width = encode(mBarcode.data) != null ? (IMB_BAR_COUNT - 1) * IMB_BAR_PITCH + IMB_BAR_WIDTH : -1;
+			return symbolRect(g, width, IMB_FULL_HEIGHT);
 		}
 
 		protected override string getBarMark()
