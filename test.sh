@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-packages="mono-devel libgdiplus xvfb cups printer-driver-cups-pdf libqrencode-dev gcc fonts-dejavu-core"
+packages="mono-devel libgdiplus xvfb cups printer-driver-cups-pdf libqrencode-dev gcc fonts-dejavu-core x11-utils"
 missing=""
 for p in $packages; do
 	dpkg -s "$p" >/dev/null 2>&1 || missing="$missing $p"
@@ -14,11 +14,15 @@ if [ -n "$missing" ]; then
 	DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
 fi
 
-# Display: a virtual one unless DISPLAY already names one.
-if [ -z "${DISPLAY:-}" ]; then
+# Display: the one DISPLAY names if it answers, else a virtual one (a killed Xvfb can leave its
+# lock and socket behind, so those are cleared first).
+if ! xdpyinfo >/dev/null 2>&1; then
 	export DISPLAY=:99
-	[ -e /tmp/.X11-unix/X99 ] || (Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &)
-	for i in $(seq 50); do [ -e /tmp/.X11-unix/X99 ] && break; sleep 0.1; done
+	if ! xdpyinfo >/dev/null 2>&1; then
+		rm -f /tmp/.X99-lock /tmp/.X11-unix/X99
+		(Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &)
+		for i in $(seq 100); do xdpyinfo >/dev/null 2>&1 && break; sleep 0.1; done
+	fi
 fi
 
 # Printer: cups-pdf writes each job as a PDF under ~/PDF.
