@@ -540,7 +540,7 @@ namespace DrawTools
 					printIndex++;
 				}
 			int cells = label.across * label.down;
-			e.HasMorePages = cells > 0 && printIndex < LabelCount() && printIndex % cells == 0;
+			e.HasMorePages = cells > 0 && printIndex < LabelCount();
 		}
 
 		private void PrintPreview()
