@@ -58,17 +58,17 @@ namespace DrawTools
 			set 
 			{
 				// Zero and negative indices are ignored. In text file mode the index is clamped to
-				// the file's entry count, for example 50 with a 40-line file gives 40.
+				// the file's entries from the offset on, for example 50 with a 40-line file gives 40.
 				if (value > 0)
 				{
 					// This reads mSequence, so it must not run before init has created the
 					// sequence.
 					if (mSequence.mode == counterMode.textfileData)
 					{
-						if (value <= mSequence.textFile.count)
+						if (value <= TextFileEntries)
 	    					mExportStartIndex = value;
 						else
-							mExportStartIndex = mSequence.textFile.count;
+							mExportStartIndex = TextFileEntries;
 					}
 					else
 						mExportStartIndex = value;
@@ -87,15 +87,23 @@ namespace DrawTools
 				{
 					if (mSequence.mode == counterMode.textfileData)
 					{
-						if (value <= mSequence.textFile.count)
+						if (value <= TextFileEntries)
 	    					mExportEndIndex = value;
 						else
-	    					mExportEndIndex = mSequence.textFile.count;
+	    					mExportEndIndex = TextFileEntries;
 					}
 				    else
 						mExportEndIndex = value;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The entries of the text file from the offset on (1 is the first).
+		/// </summary>
+		private int TextFileEntries
+		{
+			get { return mSequence.textFile.count - mSequence.textFile.start + 1; }
 		}
 
 		public bool FixedRatio
@@ -563,7 +571,7 @@ namespace DrawTools
 				    mSequence.counter.sameValue = (int)e.Value;
 				break;
 			case "TextFileOffset":
-				mSequence.textFile.start = (int)e.Value;
+				TextFileOffset = (int)e.Value;
 				break;
 			case "TextFilePath":
 				mSequence.textFile.path = (string)e.Value;
@@ -585,6 +593,10 @@ namespace DrawTools
 			clone.TextColor = TextColor;
 			clone.TextFont = TextFont;
 			clone.PenWidth = PenWidth;
+			clone.Angle = Angle;
+			clone.mUseTemplate = mUseTemplate;
+			clone.mTemplate = mTemplate;
+			clone.mSaveData = mSaveData;
 			// The constructor copied the barcode; the sequence is copied too, so the clone shares
 			// neither with this element.
 			using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
@@ -849,7 +861,13 @@ namespace DrawTools
 		{
 			get {return mSequence.textFile.start;}
 
-			set	{mSequence.textFile.start = value;}
+			set
+			{
+				mSequence.textFile.start = value;
+				// A text file range ends at the last entry from the offset.
+				if (mSequence.mode == counterMode.textfileData)
+					endindex = mSequence.textFile.count;
+			}
 		}
 		// Custom Properties that will show up in the Property Grid
 		[Category("Serialization"),

@@ -272,7 +272,9 @@ namespace DrawTools
 						PropertyInfo property = o.GetType().GetProperty(name);
 						if (o is DrawBarcode && property != null)
 						{
-							BarcodeFramesCommand barcodeCommand = new BarcodeFramesCommand(gridBefore);
+							// the command holds the barcodes of the selection alone
+							BarcodeFramesCommand barcodeCommand = new BarcodeFramesCommand(
+								Array.FindAll(gridBefore, delegate(DrawObject b) { return b is DrawBarcode; }));
 							barcodeCommand.Label = name;
 							barcodeCommand.Value = property.GetValue(o, null);
 							command = barcodeCommand;
@@ -362,6 +364,12 @@ namespace DrawTools
 		public void Paste()
 		{
 			drawArea.GraphicsList.PasteFromClipboard(clipboard);
+			if (clipboard == null || clipboard.Length == 0)
+				return;
+			// each pasted object, back to front, so that redo stacks them again as pasted
+			DrawObject[] pasted = drawArea.GraphicsList.GetSelectedObjects();
+			for (int i = pasted.Length - 1; i >= 0; i--)
+				undoManager.AddUndoCommand(new AddNewFrameCommand(pasted[i]), this);
 			SetDirty();
 			UpdateGrid();
 			drawArea.InvalidateArea();

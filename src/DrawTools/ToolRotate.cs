@@ -70,8 +70,8 @@ namespace DrawTools
 
        private void selectAndTrackRotateMouseWithEvent(MouseEventArgs e)
         {
-            // Nothing happens if the drawing holds no objects.
-            if (drawArea.GraphicsList.Count > 0)
+            // Nothing happens if no object is selected.
+            if (drawArea.GraphicsList.SelectionCount > 0)
             {
                 /* get the new mouse location */
                 PointF finalPoint = new PointF((float)drawArea.X2L(e.X), (float)drawArea.Y2L(e.Y));

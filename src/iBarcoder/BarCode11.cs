@@ -41,11 +41,11 @@ namespace iBarcoder
 		{
 			string preparedData = mBarcode.data;
 			
-			// A second check character is added only when the data with its first check is longer
-			// than 10 characters. That check uses modulus 9 here.
+			// The C check weighs the data 1 to 10 from the right; a second check, K, is added only
+			// when the data with C is longer than 10 characters, and weighs both 1 to 9.
 			if (mBarcode.CheckSymb)
 			{
-				preparedData = preparedData + getCheckChar(preparedData, CODE_11_CHECK_MODULUS );
+				preparedData = preparedData + getCheckChar(preparedData, 10 );
 				if(preparedData.Length > 10)
 					preparedData = preparedData + getCheckChar(preparedData, 9 );
 			}				
@@ -57,14 +57,14 @@ namespace iBarcoder
 			return preparedData;
 		}
 
-		private Int32 calcCheckSum(string data, int modulus )
+		private Int32 calcCheckSum(string data, int maxWeight )
 		{
 			Int32 sum = 0;
 			Int32 char_val;
 			int weight = 1;
 
-			// Weights start at 1 on the rightmost character and rise to the left; '-' counts as
-			// 10. Example: "12" gives 2*1 + 1*2 = 4.
+			// Weights start at 1 on the rightmost character and rise to the left up to maxWeight,
+			// then start again at 1; '-' counts as 10. Example: "12" gives 2*1 + 1*2 = 4.
 			for(int i = data.Length - 1; i >= 0; i--)
 			{
 				if( data[i] == '-' ) 
@@ -73,21 +73,21 @@ namespace iBarcoder
 					char_val = (((Int32)data[i]) - 0x30);
 
 				sum += char_val * weight;
-				weight++;
+				weight = weight % maxWeight + 1;
 			}
-			sum %= modulus;
+			sum %= CODE_11_CHECK_MODULUS;
 
 			return sum;
 		}
 
 
 
-		private char getCheckChar(string data, int modulus)
+		private char getCheckChar(string data, int maxWeight)
 		{
 			Int32 sum  = 0;
 			char check = ' ';
 
-			sum = calcCheckSum(data, modulus);
+			sum = calcCheckSum(data, maxWeight);
 			// A check value of 10 is written as '-'.
 			if(sum == 10) 
 				check = '-';

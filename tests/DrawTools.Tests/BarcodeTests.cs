@@ -18,11 +18,12 @@ namespace DrawTools.Tests
 			TestCanvas.NewWindow();
 		}
 
-		public static Bitmap Render(BarcodeType type, string data)
+		public static Bitmap Render(BarcodeType type, string data, bool checkSymbol = true)
 		{
 			DrawBarcode barcode = new DrawBarcode(null, 90, 90, 300, 300);
 			barcode.Type = type;
 			barcode.Data = data;
+			barcode.barcode.CheckSymb = checkSymbol;
 			Bitmap bitmap = new Bitmap(1400, 900);
 			bitmap.SetResolution(300, 300);
 			using (Graphics g = Graphics.FromImage(bitmap))
@@ -133,6 +134,23 @@ namespace DrawTools.Tests
 			// Japan Post customer barcode manual: 154-0023 with address 16-4-205
 			Assert.Equal("FDFFTFTFFADFTTFTTFDADFADFATFTFFTDAFTFTFADTFTFDAFTTFTFTDATDATDADAFDF",
 				Bars(Render(BarcodeType.JapanesePostnet, "15400233-16-4-205"), true));
+		}
+
+		private static string MiddleRow(Bitmap bitmap)
+		{
+			StringBuilder s = new StringBuilder();
+			for (int x = 0; x < bitmap.Width; x++)
+				s.Append(bitmap.GetPixel(x, bitmap.Height / 2).GetBrightness() < 0.5f ? '1' : '0');
+			return s.ToString();
+		}
+
+		[Theory]
+		[InlineData("20231107-58", "20231107-5813")]
+		[InlineData("4-7091-3", "4-7091-38")]
+		public void Code11AddsItsCheckCharacters(string data, string encoded)
+		{
+			// the bars with the check symbol on are those of the data with its checks written out
+			Assert.Equal(MiddleRow(Render(BarcodeType.Code11, encoded, false)), MiddleRow(Render(BarcodeType.Code11, data)));
 		}
 
 		[Theory]

@@ -39,6 +39,25 @@ namespace DrawTools.Tests
 		}
 
 		[Fact]
+		public void PasteIsUndone()
+		{
+			Form1 form = TestCanvas.NewWindow();
+			GraphicsList list = form.DrawArea.GraphicsList;
+			TestCanvas.Drag(new ToolRectangle(form.DrawArea), 10, 10, 60, 40);
+			DrawObject rect = list[0];
+			form.SelectAll();
+			form.Copy();
+			form.Paste();
+			form.Undo();
+			Assert.Equal(1, list.Count);
+			Assert.Same(rect, list[0]);
+			form.Redo();
+			Assert.Equal(2, list.Count);
+			Assert.IsType<DrawRectangle>(list[0]);
+			Assert.NotSame(rect, list[0]);
+		}
+
+		[Fact]
 		public void ToolsWorkAtAZoom()
 		{
 			Form1 form = TestCanvas.NewWindow();

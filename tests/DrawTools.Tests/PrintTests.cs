@@ -93,6 +93,26 @@ namespace DrawTools.Tests
 		}
 
 		[Fact]
+		public void TextFileRangeEndsAtTheLastEntryFromTheOffset()
+		{
+			Form1 form = TestCanvas.NewWindow();
+			DrawBarcode barcode = Counter(form);
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "A1,B2,C3,D4");
+			TestCanvas.SetInGrid(form, barcode, "Mode", DrawTools.counterMode.textfileData);
+			TestCanvas.SetInGrid(form, barcode, "TextFilePath", file);
+			TestCanvas.SetInGrid(form, barcode, "TextFileOffset", 2);
+			Assert.Equal(3, barcode.endindex);
+
+			string dir = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString());
+			Directory.CreateDirectory(dir);
+			barcode.exportSequenceBarcodes(Path.Combine(dir, "code.png"), "png");
+			Assert.Equal(3, Directory.GetFiles(dir).Length);
+			Directory.Delete(dir, true);
+			File.Delete(file);
+		}
+
+		[Fact]
 		public void ExportWritesOneImagePerIndex()
 		{
 			Form1 form = TestCanvas.NewWindow();

@@ -90,5 +90,16 @@ namespace DrawTools.Tests
 			Assert.Equal(0, corner.Y, 3);
 			Assert.Equal(new RectangleF(20, 20, 80, 40), rect.GetRect);
 		}
+
+		[Fact]
+		public void RotateWithNothingSelectedDoesNothing()
+		{
+			Form1 form = TestCanvas.NewWindow();
+			DrawArea area = form.DrawArea;
+			TestCanvas.Drag(new ToolRectangle(area), 20, 20, 100, 60);
+			area.UnselectAll();
+			TestCanvas.Drag(new ToolRotate(area), 120, 40, 60, 100);
+			Assert.Equal(0, area.GraphicsList[0].Angle);
+		}
 	}
 }

@@ -103,5 +103,38 @@ namespace DrawTools.Tests
 			form.Undo();
 			Assert.Equal(1, barcode.CounterSameValue);
 		}
+
+		[Fact]
+		public void BarcodeChangeOverAMixedSelectionUndoesTheBarcodes()
+		{
+			Form1 form = TestCanvas.NewWindow();
+			DrawRectangle rect = Select(form, new DrawRectangle(form.DrawArea, 96, 48, 96, 48));
+			DrawBarcode barcode = Select(form, new DrawBarcode(form.DrawArea, 10, 10, 96, 96));
+			form.SelectAll();
+			// the grid sets the entry of every selected object
+			rect.Angle = 30;
+			TestCanvas.SetInGrid(form, barcode, "Angle", 30.0);
+			form.Undo();
+			Assert.Equal(0, barcode.Angle);
+		}
+
+		[Fact]
+		public void BarcodeUndoGivesBackTheValueBeforeTheLastChange()
+		{
+			Form1 form = TestCanvas.NewWindow();
+			DrawBarcode barcode = Select(form, new DrawBarcode(form.DrawArea, 10, 10, 96, 96));
+			TestCanvas.SetInGrid(form, barcode, "Angle", 30.0);
+			TestCanvas.SetInGrid(form, barcode, "Angle", 45.0);
+			form.Undo();
+			Assert.Equal(30, barcode.Angle);
+
+			TestCanvas.SetInGrid(form, barcode, "Type", BarcodeType.QRCode);
+			TestCanvas.SetInGrid(form, barcode, "UseTemplate", true);
+			TestCanvas.SetInGrid(form, barcode, "Template", QRCodeTemplate.Phone);
+			TestCanvas.SetInGrid(form, barcode, "Template", QRCodeTemplate.EMail);
+			form.Undo();
+			Assert.Equal(QRCodeTemplate.Phone, barcode.Template);
+			Assert.Equal("tel:PhoneNumber", barcode.Data);
+		}
 	}
 }
