@@ -238,7 +238,7 @@ namespace DrawTools
 				mProperties.Properties.Add(new PropertySpec("BarWidth", typeof(double), "Barcode Settings",
 									"Bar Width in horizontal ruler measurement units", mBarcode.barW));
 				mProperties.Properties.Add(new PropertySpec("BarWidthAdjust", typeof(double), "Barcode Settings",
-									"Bar Width Adjust in horizontal ruler measurement units", mBarcode.barW-mBarcode.spaceW));
+									"Bar Width Adjust in horizontal ruler measurement units", mBarcode.spaceW-mBarcode.barW));
 				mProperties.Properties.Add(new PropertySpec("BarHeight", typeof(double), "Barcode Settings",
 									"Bar Height in vertival ruler measurement units", mBarcode.barH));
 				if (mBarcode.type==BarcodeType.Code39)
@@ -381,7 +381,7 @@ namespace DrawTools
 			case "BarWidthAdjust":
 				// This is rounded to 3 decimals, like BarWidth, so the grid does not show long
 				// binary fractions.
-				e.Value = Math.Round(X2Scale((mBarcode.barW - mBarcode.spaceW) * DrawArea.mscreenRes.Y),3);
+				e.Value = Math.Round(X2Scale((mBarcode.spaceW - mBarcode.barW) * DrawArea.mscreenRes.Y),3);
 				break;
 			case "BarHeight":
                 e.Value = Y2Scale(mBarcode.barH * DrawArea.mscreenRes.Y);
@@ -488,8 +488,8 @@ namespace DrawTools
 				mBarcode.barW = mBarcode.spaceW - myAdjust;
 				break;
 			case "BarWidthAdjust":
-				// The grid shows the adjustment as barW minus spaceW, but here it is subtracted
-				// from spaceW. A positive entry therefore makes bars narrower than spaces.
+				// The adjustment is spaceW minus barW, as the grid shows it, so a positive entry
+				// makes bars narrower than spaces.
 				mBarcode.barW = mBarcode.spaceW - Y2UnScale((double)e.Value / DrawArea.mscreenRes.Y);
 				break;
 			case "BarHeight":

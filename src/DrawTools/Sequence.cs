@@ -49,9 +49,9 @@ namespace DrawTools
 			string data = "";		
 			// calculate next code
 			if ( mode == counterMode.counter ){			
-				// The start number must hold digits; an empty start number makes this conversion
-				// throw.
-				int num = Convert.ToInt32( counter.startNumber );
+				// The start number must hold digits; an empty one (data with no digits) counts as
+				// none, and the code is the preamble and postamble alone.
+				int num = counter.startNumber.Length > 0 ? Convert.ToInt32( counter.startNumber ) : 0;
 				// Integer division repeats each value sameValue times. Example: start 5, sameValue
 				// 2, increment 3, inCount 0..3 gives 5, 5, 8, 8. A sameValue of zero throws.
 				num += ( inCount / counter.sameValue ) * counter.increment;
@@ -81,10 +81,8 @@ namespace DrawTools
 				try	{
 					FileStream fs = new FileStream( mTextFile.path, FileMode.Open );
 					StreamReader sr = new StreamReader( fs );
-					// These delimiters split on "\r\n" as a pair, while countData splits on '\r'
-					// and '\n' separately, so the two can count a different number of entries for
-					// the same file.
-					string[] delimiters = {":", ";", ",", " ", "\t", "\r\n"};
+					// countData splits on the same delimiters; "\r\n" is one line end.
+					string[] delimiters = {":", ";", ",", " ", "\t", "\r\n", "\n", "\r"};
 					string[] lsCodes = sr.ReadToEnd().Split( delimiters, StringSplitOptions.None );
 					// Reading a value also refreshes the stored count as a side effect.
 					mTextFile.count = lsCodes.Length;
@@ -106,13 +104,13 @@ namespace DrawTools
 		}
 		public int countData(){
 			int num = 0;
-			if ( mode == counterMode.textfileData ){		
+			if ( mode == counterMode.textfileData && mTextFile.path != null && mTextFile.path.Length > 0 ){		
 				try	{
 					FileStream fs = new FileStream( mTextFile.path, FileMode.Open );
 					StreamReader sr = new StreamReader( fs );
 					// strings to split rows
-					char[] delimiters = {':', ';', ',', ' ', '\t', '\n', '\r'};
-					string[] lsCodes = sr.ReadToEnd().Split( delimiters );
+					string[] delimiters = {":", ";", ",", " ", "\t", "\r\n", "\n", "\r"};
+					string[] lsCodes = sr.ReadToEnd().Split( delimiters, StringSplitOptions.None );
 					mTextFile.count = lsCodes.Length;
 					num = lsCodes.Length;
 					sr.Close();

@@ -160,16 +160,16 @@ namespace iBarcoder
 		/// </summary>
 		public void drawText( Graphics g, string data )
 		{
-			// symCount leaves out start and stop, and also the check characters when eSymbol is
-			// false.
-			int symCount = mBarcode.eSymbol ? data.Length-2: data.Length-4;
+			// symCount leaves out start and stop, and also the check characters that prepareData
+			// added when printChChar is false.
+			int symCount = mBarcode.printChChar ? data.Length-2: mBarcode.data.Length;
 			MacPoint pt = mBarcode.pt;
 			double barcodeW = calcBarcodeWidth(data);
 			double barSymW = barcodeW/symCount;
 			pt.y = mBarcode.pt.y + mBarcode.barH - (float)mfont.GetHeight(g);
 
 			// The first and last characters are start and stop and are not printed.
-			for( int i = 1; i < data.Length-1; i++)
+			for( int i = 1; i <= symCount; i++)
 			{
 				g.DrawString(
 					new string( new char[]{data[i]} ),

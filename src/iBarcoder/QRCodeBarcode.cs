@@ -25,8 +25,11 @@ namespace iBarcoder
             // version 0 lets the encoder pick the size.
             byte[] arrayCode = new byte[177 * 177];
             // The arguments are version 0 (automatic), error correction level L, 8-bit mode and
-            // case-sensitive. The result is the module count per side.
+            // case-sensitive. The result is the module count per side, 0 when the data cannot be
+            // encoded.
             int width = QRcode_encodeString(mBarcode.data, 0, QRecLevel.QR_ECLEVEL_L, QRencodeMode.QR_MODE_8, 1, arrayCode);
+            if (width <= 0)
+                return false;
 
             byte[] retstrarr = new byte[width * width];
             Array.Copy(arrayCode, retstrarr, retstrarr.Length);

@@ -122,7 +122,7 @@ namespace iBarcoder
                 _g.PageUnit = GraphicsUnit.Inch;
                 _g.PageScale = 1;
 
-                string txt = getBarMark() + "Incorrect Data, values between 3 and 131070 allowed";
+                string txt = getBarMark() + " Incorrect Data, values between 3 and 131070 allowed";
                 r.width = g.MeasureString(txt, mfont).Width;
                 _g.Restore(transState);
             }

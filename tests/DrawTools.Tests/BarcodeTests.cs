@@ -153,6 +153,32 @@ namespace DrawTools.Tests
 			Assert.Equal(MiddleRow(Render(BarcodeType.Code11, encoded, false)), MiddleRow(Render(BarcodeType.Code11, data)));
 		}
 
+		[Fact]
+		public void Code11TextStaysUnderItsBars()
+		{
+			// drawn in pixels, as libgdiplus places text in pixels whatever the page unit
+			TBarcode tb = new TBarcode();
+			tb.type = BarcodeType.Code11;
+			tb.data = "123456";
+			tb.CheckSymb = tb.eSymbol = tb.printChChar = false;
+			tb.barW = tb.spaceW = 3;
+			tb.barH = 100;
+			tb.setPoint(10, 10);
+			Bitmap bitmap = new Bitmap(600, 150);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.White);
+				Assert.True(Barcode.createBarcode(tb).drawBarcode(g));
+			}
+			// the rightmost dark column of the bars and of the text below them
+			int[] right = new int[2];
+			for (int x = 0; x < bitmap.Width; x++)
+				for (int y = 20; y < bitmap.Height; y++)
+					if (bitmap.GetPixel(x, y).GetBrightness() < 0.5f)
+						right[y < 80 ? 0 : 1] = x;
+			Assert.InRange(right[1], 20, right[0]);
+		}
+
 		[Theory]
 		[InlineData(BarcodeType.Fima, "110010011")]
 		[InlineData(BarcodeType.Fimb, "101101101")]

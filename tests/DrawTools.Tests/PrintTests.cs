@@ -89,7 +89,15 @@ namespace DrawTools.Tests
 			Assert.Equal("second", sequence.getNextCode(0));
 			Assert.Equal("fourth", sequence.getNextCode(2));
 			Assert.Equal("", sequence.getNextCode(3));
+			// a line end is one delimiter, counted as the codes are read
+			File.WriteAllText(file, "first\r\nsecond\nthird");
+			Assert.Equal(3, sequence.countData());
+			Assert.Equal("third", sequence.getNextCode(1));
 			File.Delete(file);
+			sequence.textFile.path = null;
+			Assert.Equal(0, sequence.countData());
+			// data with no digits has no number to count on
+			Assert.Equal("CODE", new Sequence("CODE").getNextCode(1));
 		}
 
 		[Fact]

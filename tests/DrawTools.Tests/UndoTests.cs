@@ -71,6 +71,9 @@ namespace DrawTools.Tests
 			Assert.Equal(0.0134, barcode.BarWidth);
 			form.Redo();
 			Assert.Equal(0.02, barcode.BarWidth, 6);
+			TestCanvas.SetInGrid(form, barcode, "BarWidthAdjust", 0.002);
+			Assert.Equal(0.002, TestCanvas.InGrid(barcode, "BarWidthAdjust"));
+			Assert.Equal(0.018, barcode.barcode.barW, 6);
 
 			// a type change rebuilds the entries, and so does its undo
 			TestCanvas.SetInGrid(form, barcode, "Type", BarcodeType.Code39);
