@@ -23,6 +23,8 @@ namespace DrawTools
 		private counterMode		mMode;
 		private CCounter			mCounter;
 		private CTextFile			mTextFile;
+		// The entries of a text file are split by these; "\r\n" is one line end.
+		private static readonly string[] mDelimiters = {":", ";", ",", " ", "\t", "\r\n", "\n", "\r"};
 
 		public Sequence( string inData )
 		{
@@ -81,9 +83,7 @@ namespace DrawTools
 				try	{
 					FileStream fs = new FileStream( mTextFile.path, FileMode.Open );
 					StreamReader sr = new StreamReader( fs );
-					// countData splits on the same delimiters; "\r\n" is one line end.
-					string[] delimiters = {":", ";", ",", " ", "\t", "\r\n", "\n", "\r"};
-					string[] lsCodes = sr.ReadToEnd().Split( delimiters, StringSplitOptions.None );
+					string[] lsCodes = sr.ReadToEnd().Split( mDelimiters, StringSplitOptions.None );
 					// Reading a value also refreshes the stored count as a side effect.
 					mTextFile.count = lsCodes.Length;
 					
@@ -109,8 +109,7 @@ namespace DrawTools
 					FileStream fs = new FileStream( mTextFile.path, FileMode.Open );
 					StreamReader sr = new StreamReader( fs );
 					// strings to split rows
-					string[] delimiters = {":", ";", ",", " ", "\t", "\r\n", "\n", "\r"};
-					string[] lsCodes = sr.ReadToEnd().Split( delimiters, StringSplitOptions.None );
+					string[] lsCodes = sr.ReadToEnd().Split( mDelimiters, StringSplitOptions.None );
 					mTextFile.count = lsCodes.Length;
 					num = lsCodes.Length;
 					sr.Close();
