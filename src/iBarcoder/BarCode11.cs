@@ -118,7 +118,7 @@ namespace iBarcoder
 			// When text is shown, the bars are shortened by one font line height to make room for
 			// it.
 			if ( mBarcode.text ) 
-				barH -= (float)mfont.GetHeight(g);
+				barH -= mfont.GetHeight(g);
 				
 
 			if ( (inChar >= '0') && (inChar <= '9') ) 
@@ -166,7 +166,7 @@ namespace iBarcoder
 			MacPoint pt = mBarcode.pt;
 			double barcodeW = calcBarcodeWidth(data);
 			double barSymW = barcodeW/symCount;
-			pt.y = mBarcode.pt.y + mBarcode.barH - (float)mfont.GetHeight(g);
+			pt.y = mBarcode.pt.y + mBarcode.barH - mfont.GetHeight(g);
 
 			// The first and last characters are start and stop and are not printed.
 			for( int i = 1; i <= symCount; i++)
@@ -204,7 +204,6 @@ namespace iBarcoder
 			double width = 0;
 			int fullBarWidth;
 			int inBarWidth = 0;
-			char ch;
 
 			double span = 0, increm = 0;
 			double barW = mBarcode.barW;
@@ -212,8 +211,6 @@ namespace iBarcoder
 			
 			for( int i= 0; i < inData.Length; i++)
 			{
-				ch = inData[i];
-
 				if     ( ( inData[i] >= '0' ) && ( inData[i] <= '9' ) ) inBarWidth = inData[i] - 0x30;
 				if     (   inData[i] == '-' )                           inBarWidth = 10;
 				if     (   inData[i] == CODE_11_START_CODE )				inBarWidth = CODE_11_CHECK_MODULUS;
@@ -241,8 +238,6 @@ namespace iBarcoder
 			
 			double height = mBarcode.barH;
 			double width = 0;
-
-			int dataSize = mBarcode.data.Length;
 
 			if ( veryfyData() )
 			{

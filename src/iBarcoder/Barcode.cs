@@ -84,16 +84,16 @@ namespace iBarcoder
 		{
 
 			// only for this purpose - to find scale factor when rotation
-			float[] P = new float[2];
+			float[] scale = new float[2];
 			// Elements[0] and Elements[3] are the current x and y scale factors.
-			P[0] = g.Transform.Elements[0];
-			P[1] = g.Transform.Elements[3];
-			float tx = (float)g.Transform.OffsetX; 
-			float ty = (float)g.Transform.OffsetY; 
+			scale[0] = g.Transform.Elements[0];
+			scale[1] = g.Transform.Elements[3];
+			float tx = g.Transform.OffsetX; 
+			float ty = g.Transform.OffsetY; 
 
 			//////////////////////////
 			// --- set normal graf mode
-			g.ScaleTransform( 1/P[0], 1/P[1] );
+			g.ScaleTransform( 1/scale[0], 1/scale[1] );
 			g.TranslateTransform( -g.Transform.OffsetX, -g.Transform.OffsetY);
 			GraphicsState curGraphicsMode = g.Save();
 
@@ -104,7 +104,7 @@ namespace iBarcoder
 			g.PageUnit = GraphicsUnit.Inch;
 			// The device-pixel offset is divided by DPI because the page unit is now inches.
 			g.TranslateTransform( tx / g.DpiX, ty / g.DpiY );
-			g.ScaleTransform( (float)P[0], (float)P[1] );
+			g.ScaleTransform( scale[0], scale[1] );
 			
 			/////////////////////////
 			// ---- ROTATION
@@ -130,11 +130,11 @@ namespace iBarcoder
 			///////////////////////
 			// undo all
 			// restore graphics to normal mode
-			g.ScaleTransform( 1/P[0], 1/P[1] );
+			g.ScaleTransform( 1/scale[0], 1/scale[1] );
 			g.TranslateTransform( -tx / g.DpiX, -ty / g.DpiY );
 			g.Restore( curGraphicsMode );
 			g.TranslateTransform( tx, ty );
-			g.ScaleTransform( (float)P[0], (float)P[1] );
+			g.ScaleTransform( scale[0], scale[1] );
 		}
 		/// <summary>
 		/// Printing draws straight into the given Graphics, with no rotation and no transform
