@@ -47,8 +47,6 @@ namespace iBarcoder{
 				else
 					bufNum += check;
 
-				// определение цвета кисти
-				SolidBrush brush = new SolidBrush(mcolor);
 				// расчет начала отрисовки
 				MacPoint inPt = mBarcode.pt;
 
@@ -57,7 +55,7 @@ namespace iBarcoder{
 					drawText(g, bufNum);
 					// смещение по-горизонтали перед отрисовкой с системными символами
 					if(mBarcode.sSymbol)
-						inPt.x += 10 * (mBarcode.barW + mBarcode.spaceW) / 2;
+						inPt.x += SysNumSpase * (mBarcode.barW + mBarcode.spaceW) / 2;
 				}
 
 				// отрисовка границы слева
@@ -65,10 +63,10 @@ namespace iBarcoder{
 
 				// отрисовка первого блока
 				for(int i = 2; i < 8; i++){
-					int even = bufNum[i - 1] - '0';
+					int digit = bufNum[i - 1] - '0';
 					// The first digit has no bars of its own; it selects from CheckSmb which of
 					// digits 2..7 use mode 0 or mode 1.
-					inPt = drawSymbol(g, inPt, even, CheckSmb[bufNum[0] - '0', i - 2], false, mBarcode.text);
+					inPt = drawSymbol(g, inPt, digit, CheckSmb[bufNum[0] - '0', i - 2], false, mBarcode.text);
 				}
 
 				inPt.x += mBarcode.spaceW;
@@ -77,8 +75,8 @@ namespace iBarcoder{
 				inPt.x += mBarcode.spaceW;
 				// отрисовка второго блока и последнего кода
 				for(int i = 8; i <= 13; i++){
-					int even = bufNum[i - 1] - '0';
-					inPt = drawSymbol(g, inPt, even, 2, false, mBarcode.text);
+					int digit = bufNum[i - 1] - '0';
+					inPt = drawSymbol(g, inPt, digit, 2, false, mBarcode.text);
 				}
 				// отрисовка границы справа
 				inPt = drawTermination(g, inPt, 2);
@@ -100,10 +98,10 @@ namespace iBarcoder{
 			MacPoint p = new MacPoint();
 			int strLen = data.Length;
 			// One digit cell: 41 modules split over 6 digits.
-			double start = 41 * (mBarcode.barW + mBarcode.spaceW) / 2 / 6;
+			double cellW = TextSpace * (mBarcode.barW + mBarcode.spaceW) / 2 / 6;
 			p.x = mBarcode.pt.x + 4 * (mBarcode.barW + mBarcode.spaceW) / 2;
 			if(mBarcode.sSymbol)
-				p.x += 10 * (mBarcode.barW + mBarcode.spaceW) / 2;
+				p.x += SysNumSpase * (mBarcode.barW + mBarcode.spaceW) / 2;
 			p.y = mBarcode.barH + mBottom / 16 * 3 + mBarcode.pt.y - mBottom * 1.2;
 
 			// первый квартет
@@ -111,18 +109,18 @@ namespace iBarcoder{
 			int i = 0;
 			for(; j < 8; j++){
 				MacPoint sPt = p;
-				sPt.x += i * start + (start - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
+				sPt.x += i * cellW + (cellW - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
 g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.x, (float)sPt.y);
 				i++;
 			}
 
 			// второй квартет
-			p.x += 47 * (mBarcode.barW + mBarcode.spaceW) / 2;
+			p.x += TextShift * (mBarcode.barW + mBarcode.spaceW) / 2;
 			j = 8;
 			i = 0;
 			for(; j <= 13; j++){
 				MacPoint sPt = p;
-				sPt.x += i * start + (start - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
+				sPt.x += i * cellW + (cellW - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
 g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.x, (float)sPt.y);
 				i++;
 			}
@@ -137,12 +135,12 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 			if(data.Length > 13){
 				//			В случае штриход с дополнением, дополнительное обозначение кладется через просвет в 9 модулей после основного кода
 				//			Штриход со значением дополнения 2-3 находится на расстоянии 8.6 модулей, 4-5 - на 7 модулей от основного
-				start = 8.6 * (mBarcode.barW + mBarcode.spaceW) / 2;
+				cellW = 8.6 * (mBarcode.barW + mBarcode.spaceW) / 2;
 				if(strLen < 16)
-					start = 7 * (mBarcode.barW + mBarcode.spaceW) / 2;
-				p.x = (int)SupplShift * (mBarcode.barW + mBarcode.spaceW) / 2 + mBarcode.pt.x;
+					cellW = 7 * (mBarcode.barW + mBarcode.spaceW) / 2;
+				p.x = SupplShift * (mBarcode.barW + mBarcode.spaceW) / 2 + mBarcode.pt.x;
 				if(mBarcode.sSymbol)
-					p.x += 10 * (mBarcode.barW + mBarcode.spaceW) / 2;
+					p.x += SysNumSpase * (mBarcode.barW + mBarcode.spaceW) / 2;
 				p.y = mBarcode.pt.y;
 				j = 14;
 				i = 0;
@@ -151,7 +149,7 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 					MacPoint sPt = p;
 					// One full module is added so add-on digits line up with the bars after the
 					// start lines.
-					sPt.x += i * start + (start - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2 + (mBarcode.barW + mBarcode.spaceW);
+					sPt.x += i * cellW + (cellW - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2 + (mBarcode.barW + mBarcode.spaceW);
 g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.x, (float)sPt.y);				
 					i++;
 				}
@@ -210,13 +208,13 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 
 			// обеспечение необходимого размера штрих-кода
 			MacRect inRect = getBarcodeRect(g);
-			double start = (double)mfont.Size;
+			double fontSize = mfont.Size;
 			double width = g.MeasureString(inString, mfont).Width;
 			// The font is shrunk one point at a time until the heading fits the barcode width;
 			// it stops at 1, and then no heading is drawn.
-			while(width > inRect.right - inRect.left && start > 1){
-				start --;
-				Font stFont = new Font(mfont.Name, (float)start);
+			while(width > inRect.right - inRect.left && fontSize > 1){
+				fontSize --;
+				Font stFont = new Font(mfont.Name, (float)fontSize);
 				width = g.MeasureString(inString, stFont).Width;
 			}
 
@@ -232,8 +230,8 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 				inBarcode.data = attachs[(int)(inBarcode.attachment) + 1] + inBarcode.data;
 
 			// учет отступа под символами
-			if(start > 1){
-				Font tFont = new Font(mfont.Name, (float)start);
+			if(fontSize > 1){
+				Font tFont = new Font(mfont.Name, (float)fontSize);
 				// учет шрифта и укорачивание штрих-кода на размер текстовой строки
 				pt.x += gBarRectMargin;
 				// The bars are moved down and shortened by one line of the heading font to make
@@ -267,8 +265,8 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 			// Drops the last character of the calcCheck result, whether it is a digit or 'X'.
 			inString =  inString.Substring(0, inString.Length - 1); // отрезание 'X'
 			inString = string.Concat(inString, (char)(checkSum1 + '0'));// контрольная сумма
-			if(bOk && start > 1){
-				Font tFont = new Font(mfont.Name, (float)start);
+			if(bOk && fontSize > 1){
+				Font tFont = new Font(mfont.Name, (float)fontSize);
 				pt.x += (inRect.right - inRect.left - g.MeasureString(inString, tFont).Width) / 2;
 g.DrawString(inString, tFont, new SolidBrush(mcolor), (float)pt.x, (float)pt.y);
 			}

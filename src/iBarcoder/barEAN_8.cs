@@ -14,25 +14,25 @@ namespace iBarcoder
         {
             int tmp = 0;
             int check = 0;
-            int nkod;
-            bool cok = true;
+            int digit;
+            bool bOk = true;
 
             // Accepted lengths are 7 (no add-on), 9 (2-digit add-on) and 12 (5-digit add-on); any
             // other length fails without drawing.
             if(mBarcode.data.Length != 7 && mBarcode.data.Length != 9 && mBarcode.data.Length != 12)
             {
-                cok = false;   
+                bOk = false;   
             }
 
             for(int i=0; i < mBarcode.data.Length; i++)
             {
                 if(mBarcode.data[i] < '0' || mBarcode.data[i] > '9')
                 {
-                    cok = false;
+                    bOk = false;
                 }
             }
             
-            if(cok)
+            if(bOk)
             {
                 
                 // Weights run 3,1,3,1... from the seventh digit leftwards. Example: 1234567 gives
@@ -72,10 +72,9 @@ namespace iBarcoder
                     code = code + sm;
                 }
 
-                SolidBrush blackBrush = new SolidBrush(mcolor);
-                MacPoint txtpot;
+                MacPoint inPt;
 
-                txtpot = mBarcode.pt;
+                inPt = mBarcode.pt;
 
                 if (mBarcode.text)
                 {
@@ -84,33 +83,33 @@ namespace iBarcoder
 
                 // Layout is guard, four left digits (pattern set 0), centre guard framed by one
                 // space each side, four right digits (set 2), end guard.
-                txtpot = drawTermination(g, txtpot, 2);
+                inPt = drawTermination(g, inPt, 2);
                 
                 for (int i = 1; i < 5; i++)
                 {
-                    nkod = ((int)(code[i - 1]) - '0');
-                    txtpot = drawSymbol(g, txtpot, nkod, 0, false, mBarcode.text);
+                    digit = code[i - 1] - '0';
+                    inPt = drawSymbol(g, inPt, digit, 0, false, mBarcode.text);
                 }
                 // The centre guard is padded by a space on both sides before and after.
-                txtpot.x += mBarcode.spaceW;
-                txtpot = drawTermination(g, txtpot, 2);
-                txtpot.x += mBarcode.spaceW;
+                inPt.x += mBarcode.spaceW;
+                inPt = drawTermination(g, inPt, 2);
+                inPt.x += mBarcode.spaceW;
                 for (int i = 5; i <= 8; i++)
                 {
-                    nkod = ((int)(code[i - 1]) - '0');
-                    txtpot = drawSymbol(g, txtpot, nkod, 2, false, mBarcode.text);
+                    digit = code[i - 1] - '0';
+                    inPt = drawSymbol(g, inPt, digit, 2, false, mBarcode.text);
                 }
                 
-                txtpot = drawTermination(g, txtpot, 2);
+                inPt = drawTermination(g, inPt, 2);
 
                 if (code.Length > 8)
                 {
                     // Characters from index 8 on are the add-on digits, drawn after the end guard.
                     string ds = code.Substring(8);
-                    drawSupplement(g,txtpot,ds);
+                    drawSupplement(g,inPt,ds);
                 }
             }
-            return cok;
+            return bOk;
         }
         
 
@@ -128,29 +127,29 @@ namespace iBarcoder
             // module is (barW + spaceW) / 2.
             double saveW = 28.0 * (mBarcode.barW + mBarcode.spaceW) / 2.0 / 4.0;
             textpot.x = mBarcode.pt.x + 4.0 * (mBarcode.barW + mBarcode.spaceW) / 2.0;
-            textpot.y = mBarcode.barH + (mBottom / 16.0) * 3.0 + mBarcode.pt.y - mBottom * 1.2; ;
+            textpot.y = mBarcode.barH + (mBottom / 16.0) * 3.0 + mBarcode.pt.y - mBottom * 1.2;
             for (int i = 1, h = 0; i < 5; i++, h++)
             {
-                MacPoint _tpot = textpot;
-                char[] sum = new char[] { data[i-1] };
-                _tpot.x += h * saveW + (saveW - g.MeasureString(new string(sum), mfont).Width) / 2.0;
-                g.DrawString( new string(sum), mfont,
+                MacPoint sPt = textpot;
+                char[] digit = new char[] { data[i-1] };
+                sPt.x += h * saveW + (saveW - g.MeasureString(new string(digit), mfont).Width) / 2.0;
+                g.DrawString( new string(digit), mfont,
                               new SolidBrush(mcolor),
-                              (float)_tpot.x, (float)_tpot.y);
+                              (float)sPt.x, (float)sPt.y);
             }
             
             // Skips 32 modules from the first digit group to reach the right half.
             textpot.x += 32 * (mBarcode.barW + mBarcode.spaceW) / 2.0;
             for (int i = 5, h = 0; i <= 8; i++, h++)
             {
-                MacPoint _tpot = textpot;
-                char[] sum = new char[] { data[i-1] };
+                MacPoint sPt = textpot;
+                char[] digit = new char[] { data[i-1] };
 
-                _tpot.x += h * saveW + (saveW - g.MeasureString(new string(sum), mfont).Width) / 2.0;
+                sPt.x += h * saveW + (saveW - g.MeasureString(new string(digit), mfont).Width) / 2.0;
 
-                g.DrawString( new string(sum), mfont,
+                g.DrawString( new string(digit), mfont,
                               new SolidBrush(mcolor),
-                              (float)_tpot.x, (float)_tpot.y);
+                              (float)sPt.x, (float)sPt.y);
             }
             
             if (data.Length > 8)
@@ -169,14 +168,14 @@ namespace iBarcoder
                 textpot.y = mBarcode.pt.y;
                 for (int i = 9, h = 0; i <= dl; i++, h++)
                 {
-                    MacPoint _tpot = textpot;
-                    char[] sum = new char[] { data[i-1] };
+                    MacPoint sPt = textpot;
+                    char[] digit = new char[] { data[i-1] };
 
-                    _tpot.x += h * saveW + (saveW - g.MeasureString(new string(sum), mfont).Width) / 2.0 + (mBarcode.barW + mBarcode.spaceW);
+                    sPt.x += h * saveW + (saveW - g.MeasureString(new string(digit), mfont).Width) / 2.0 + (mBarcode.barW + mBarcode.spaceW);
 
-                    g.DrawString( new string(sum), mfont,
+                    g.DrawString( new string(digit), mfont,
                               new SolidBrush(mcolor),
-                              (float)_tpot.x, (float)_tpot.y);
+                              (float)sPt.x, (float)sPt.y);
                 }
             }
             
@@ -239,20 +238,19 @@ namespace iBarcoder
             }
             else
             {
-                Graphics _g = g;
                 // Switches to inch units to measure the message, then restores the caller's
                 // transform.
-                GraphicsState transState = _g.Save();
-                _g.PageUnit = GraphicsUnit.Inch;
-                _g.PageScale = 1;
+                GraphicsState transState = g.Save();
+                g.PageUnit = GraphicsUnit.Inch;
+                g.PageScale = 1;
                 string txt = "EAN-8 Incorrect Data";
                 width = g.MeasureString(txt, mfont).Width;
-                _g.Restore(transState);
+                g.Restore(transState);
             }
 
             // Rectangle origin sits slightly up-left of the symbol; setRect receives height before
             // width.
-            r.setRect(-0.05, -0.05, height + Barcode.gBarRectMargin, width + Barcode.gBarRectMargin);
+            r.setRect(-gBarRectMargin, -gBarRectMargin, height + Barcode.gBarRectMargin, width + Barcode.gBarRectMargin);
             return r;
         }
         protected override string getBarMark()

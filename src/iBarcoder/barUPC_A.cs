@@ -105,8 +105,6 @@ namespace iBarcoder{
 				else
 					bufNum += check;
 
-				// определение цвета кисти
-				SolidBrush brush = new SolidBrush(mcolor);
 				// расчет начала отрисовки
 				MacPoint inPt = mBarcode.pt;
 
@@ -122,15 +120,15 @@ namespace iBarcoder{
 				inPt = drawTermination(g, inPt, 2);
 
 				// отрисовка первого блока
-				int even = bufNum[0] - '0';
+				int digit = bufNum[0] - '0';
 				// отрисовка первого системного кода
-				inPt = drawSymbol(g, inPt, even, 0, false, false);
+				inPt = drawSymbol(g, inPt, digit, 0, false, false);
 
 				// Digits 1..5 use the left-hand pattern (inEven 0); digit 0 is drawn above without
 				// text so it is left for the small leading character.
 				for(int i = 1; i < 6; i++){
-					even = bufNum[i] - '0';
-					inPt = drawSymbol(g, inPt, even, 0, false, mBarcode.text);
+					digit = bufNum[i] - '0';
+					inPt = drawSymbol(g, inPt, digit, 0, false, mBarcode.text);
 				}
 
 				inPt.x += mBarcode.spaceW;
@@ -139,14 +137,14 @@ namespace iBarcoder{
 				inPt.x += mBarcode.spaceW;
 				//отрисовка второго блока
 				for(int i = 6; i < 11; i++){
-					even = bufNum[i] - '0';
-					inPt = drawSymbol(g, inPt, even, 2, false, mBarcode.text);
+					digit = bufNum[i] - '0';
+					inPt = drawSymbol(g, inPt, digit, 2, false, mBarcode.text);
 				}
 				// отрисовка второго системного кода
-				even = bufNum[11] - '0';
+				digit = bufNum[11] - '0';
 				// The check digit is drawn without text height reduction because the readable
 				// check digit is printed separately as the trailing character.
-				inPt = drawSymbol(g, inPt, even, 2, false, false);
+				inPt = drawSymbol(g, inPt, digit, 2, false, false);
 				// отрисовка правой границы
 				inPt = drawTermination(g, inPt, 2);
 
@@ -201,8 +199,8 @@ g.FillRectangle(brush, (float)inPt.x, (float)inPt.y, (float)mBarcode.barW, (floa
 		/// Отрисовка цифрового символа
 		/// </summary>
 		protected MacPoint drawSymbol(Graphics g, MacPoint inPt, int inNum, int inEven, bool inSuppl, bool inText){
-			double tmpWidth;
-			double sWidth;
+			double barWidth;
+			double spaceWidth;
 			double sHeight = mBarcode.barH;
 			double sY = inPt.y;
 
@@ -231,29 +229,29 @@ g.FillRectangle(brush, (float)inPt.x, (float)inPt.y, (float)mBarcode.barW, (floa
 					// modules and the ±(spaceW − barW)/2 term makes spaces wider and bars narrower
 					// by the same amount, so a space plus a bar still spans a whole number of
 					// modules.
-					sWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_odd[i - 1, inNum] + (mBarcode.spaceW - mBarcode.barW) / 2;
-					inPt.x += sWidth;
-					tmpWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_even[i - 1, inNum] - (mBarcode.spaceW - mBarcode.barW) / 2;
-g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)tmpWidth, (float)sHeight);
-					inPt.x += tmpWidth;
+					spaceWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_odd[i - 1, inNum] + (mBarcode.spaceW - mBarcode.barW) / 2;
+					inPt.x += spaceWidth;
+					barWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_even[i - 1, inNum] - (mBarcode.spaceW - mBarcode.barW) / 2;
+g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)barWidth, (float)sHeight);
+					inPt.x += barWidth;
 				}
 			}
 			if(inEven == 2){
 				for(int i = 0; i < 2; i++){
-					tmpWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_even[i, inNum] - (mBarcode.spaceW - mBarcode.barW) / 2;
-g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)tmpWidth, (float)sHeight);
-					inPt.x += tmpWidth;
-					sWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_odd[i, inNum] + (mBarcode.spaceW - mBarcode.barW) / 2;
-					inPt.x += sWidth;
+					barWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_even[i, inNum] - (mBarcode.spaceW - mBarcode.barW) / 2;
+g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)barWidth, (float)sHeight);
+					inPt.x += barWidth;
+					spaceWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_odd[i, inNum] + (mBarcode.spaceW - mBarcode.barW) / 2;
+					inPt.x += spaceWidth;
 				}
 			}
 			if(inEven == 0){
 				for(int i = 0; i < 2; i++){
-					sWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_even[i, inNum] + (mBarcode.spaceW - mBarcode.barW) / 2;
-					inPt.x += sWidth;
-					tmpWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_odd[i, inNum] - (mBarcode.spaceW - mBarcode.barW) / 2;
-g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)tmpWidth, (float)sHeight);
-					inPt.x += tmpWidth;
+					spaceWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_even[i, inNum] + (mBarcode.spaceW - mBarcode.barW) / 2;
+					inPt.x += spaceWidth;
+					barWidth = (mBarcode.spaceW + mBarcode.barW) / 2 * UPC_A_odd[i, inNum] - (mBarcode.spaceW - mBarcode.barW) / 2;
+g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)barWidth, (float)sHeight);
+					inPt.x += barWidth;
 				}
 			}
 			return inPt;
@@ -266,10 +264,10 @@ g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)tmpWidth, (float)sHeight
 			MacPoint p = new MacPoint();
 			int strLen = data.Length;
 			// Width of one digit cell: the 34-module text zone split over 5 digits.
-			double start = UPCTextSpace * (mBarcode.barW + mBarcode.spaceW) / 2 / 5;
+			double cellW = UPCTextSpace * (mBarcode.barW + mBarcode.spaceW) / 2 / 5;
 			p.x = mBarcode.pt.x + 11 * (mBarcode.barW + mBarcode.spaceW) / 2;
 			if(mBarcode.sSymbol)
-				p.x += 10 * (mBarcode.barW + mBarcode.spaceW) / 2;
+				p.x += SysNumSpase * (mBarcode.barW + mBarcode.spaceW) / 2;
 			// Baseline sits inside the bar height so digits overlap the shortened bars: bar bottom
 			// minus 1.2 font sizes plus 3/16 of a size.
 			p.y = mBarcode.barH + mBottom / 16 * 3 + mBarcode.pt.y - mBottom * 1.2;
@@ -279,7 +277,7 @@ g.FillRectangle(brush, (float)inPt.x, (float)sY, (float)tmpWidth, (float)sHeight
 			int i = 0;
 			for(; j < 7; j++){
 				MacPoint sPt = p;
-				sPt.x += i * start + (start - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
+				sPt.x += i * cellW + (cellW - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
 g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.x, (float)sPt.y);
 				i++;
 			}
@@ -290,7 +288,7 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 			i = 0;
 			for(; j < 12; j++){
 				MacPoint sPt = p;
-				sPt.x += i * start + (start - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
+				sPt.x += i * cellW + (cellW - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2;
 g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.x, (float)sPt.y);
 				i++;
 			}
@@ -299,21 +297,21 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 			if(data.Length > 12){
 				//			В случае штриход с дополнением (UPC-A), дополнительное обозначение кладется через просвет в 9 модулей после основного кода
 				//			Штриход со значением дополнения 2-3 находится на расстоянии 8.6 модулей, 4-5 - на 7 модулей от основного
-				start = 8.6 * (mBarcode.barW + mBarcode.spaceW) / 2;
+				cellW = 8.6 * (mBarcode.barW + mBarcode.spaceW) / 2;
 				// strLen below 15 means a 2-digit add-on (14 chars with check digit), which gets
 				// the narrower 7-module cell per digit.
 				if(strLen < 15)
-					start = 7 * (mBarcode.barW + mBarcode.spaceW) / 2;
-				p.x = (int)SupplShift * (mBarcode.barW + mBarcode.spaceW) / 2 + mBarcode.pt.x;
+					cellW = 7 * (mBarcode.barW + mBarcode.spaceW) / 2;
+				p.x = SupplShift * (mBarcode.barW + mBarcode.spaceW) / 2 + mBarcode.pt.x;
 				if(mBarcode.sSymbol)
-					p.x += 10 * (mBarcode.barW + mBarcode.spaceW) / 2;
+					p.x += SysNumSpase * (mBarcode.barW + mBarcode.spaceW) / 2;
 				p.y = mBarcode.pt.y;
 				j = 13;
 				i = 0;
 				for(; j <= strLen; j++){
 					// положение каждой цифры с учетом ширины области рисования				
 					MacPoint sPt = p;
-					sPt.x += i * start + (start - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2 + 2 * (mBarcode.barW + mBarcode.spaceW) / 2;
+					sPt.x += i * cellW + (cellW - g.MeasureString(data[j - 1].ToString(), mfont).Width) / 2 + 2 * (mBarcode.barW + mBarcode.spaceW) / 2;
 g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.x, (float)sPt.y);				
 					i++;
 				}
@@ -324,26 +322,26 @@ g.DrawString(data[j - 1].ToString(),  mfont, new SolidBrush(mcolor), (float)sPt.
 			// The leading and trailing characters sit slightly lower than the grouped digits and
 			// use a font 80% of the size.
 			p.y = mBarcode.barH + mBottom / 16 * 3 + mBarcode.pt.y - mBottom;
-Font tmpFont = new Font(mfont.Name, (float)(mfont.Size * 0.8));
+Font smallFont = new Font(mfont.Name, (float)(mfont.Size * 0.8));
 			if(mBarcode.sSymbol){
-g.DrawString(data[0].ToString(),  tmpFont, new SolidBrush(mcolor), (float)p.x, (float)p.y);
+g.DrawString(data[0].ToString(),  smallFont, new SolidBrush(mcolor), (float)p.x, (float)p.y);
 			}
 
 			// конечный символ
 			if(mBarcode.eSymbol){
 				// The trailing check digit is right-aligned at module 105, past the right guard.
-				p.x += CheckShift * (mBarcode.barW + mBarcode.spaceW) / 2 - g.MeasureString(data[11].ToString(), tmpFont).Width;
+				p.x += CheckShift * (mBarcode.barW + mBarcode.spaceW) / 2 - g.MeasureString(data[11].ToString(), smallFont).Width;
 				if(mBarcode.sSymbol)
-					p.x += 10 * (mBarcode.barW + mBarcode.spaceW) / 2;
-g.DrawString(data[11].ToString(),  tmpFont, new SolidBrush(mcolor), (float)p.x, (float)p.y);
+					p.x += SysNumSpase * (mBarcode.barW + mBarcode.spaceW) / 2;
+g.DrawString(data[11].ToString(),  smallFont, new SolidBrush(mcolor), (float)p.x, (float)p.y);
 			}
 		}
 
 		/// изменение проверяемого размера штрих-кода, причиной является необходимый размер
 		public override MacRect getBarcodeRect(Graphics g){
 			MacRect outRect = new MacRect();
-			double spaceW = (mBarcode.barW + mBarcode.spaceW) / 2;
-			double width = spaceW * 95;
+			double moduleW = (mBarcode.barW + mBarcode.spaceW) / 2;
+			double width = moduleW * 95;
 			double height = mBarcode.barH;
 			int strLen = mBarcode.data.Length;
 			bool bOk = true;
@@ -368,20 +366,20 @@ g.DrawString(data[11].ToString(),  tmpFont, new SolidBrush(mcolor), (float)p.x, 
 				if(mBarcode.text){
 					height += mBottom / 2;
 					if(mBarcode.sSymbol)
-						width += 10 * spaceW;
+						width += SysNumSpase * moduleW;
 					// strLen below 12 only holds for a plain UPC-A code, so the extra trailing
 					// width is given only there.
 					if(mBarcode.eSymbol && strLen < 12)
-						width += 10 * spaceW;
+						width += 10 * moduleW;
 				}
 
 				// при рисовании дополения сравнивается его ширина и выбирается большая
 				if(strLen > 12){
 					// A 2-digit add-on needs 32 extra modules, a 5-digit one 57.
 					if(strLen < 15)
-						width += 32 * spaceW;
+						width += 32 * moduleW;
 					else
-						width += 57 * spaceW;
+						width += 57 * moduleW;
 				}
 			}
 			else{				
@@ -398,7 +396,7 @@ g.DrawString(data[11].ToString(),  tmpFont, new SolidBrush(mcolor), (float)p.x, 
 			}
 
 			// The rectangle is passed height before width, with the margin added to both.
-			outRect.setRect(-0.05, -0.05, 
+			outRect.setRect(-gBarRectMargin, -gBarRectMargin, 
 				height + gBarRectMargin, width + gBarRectMargin);
 			return outRect;
 		}
@@ -416,7 +414,7 @@ g.DrawString(data[11].ToString(),  tmpFont, new SolidBrush(mcolor), (float)p.x, 
 			if(inSuppl.Length == 2){
 				// The add-on value modulo 4 picks the pattern row pair. Example: "34" gives 34 % 4
 				// = 2, so the first digit uses mode 0 and the second mode 1.
-				int checkSum = (inSuppl[0] - '0') * SysNumSpase + (inSuppl[1] - '0');
+				int checkSum = (inSuppl[0] - '0') * 10 + (inSuppl[1] - '0');
 				for(int i = 1; i < 3; i++){
 					inPt = drawSymbol(g, inPt, inSuppl[i - 1] - '0', Supp2[i - 1, checkSum % 4], true, mBarcode.text);
 					inPt.x += mBarcode.spaceW;
@@ -451,7 +449,7 @@ g.DrawString(data[11].ToString(),  tmpFont, new SolidBrush(mcolor), (float)p.x, 
 					int checkSum = (inSuppl[i] - '0') * num;
 					summ += checkSum;
 				}
-				summ %= SysNumSpase;
+				summ %= 10;
 				for(int i = 1; i < 5; i++){
 					inPt = drawSymbol(g, inPt, inSuppl[i - 1] - '0', Supp5[summ, i - 1], true, mBarcode.text);
 					inPt.x += mBarcode.spaceW;
