@@ -31,39 +31,37 @@ namespace iBarcoder
             if (width <= 0)
                 return false;
 
-            byte[] retstrarr = new byte[width * width];
-            Array.Copy(arrayCode, retstrarr, retstrarr.Length);
+            byte[] modules = new byte[width * width];
+            Array.Copy(arrayCode, modules, modules.Length);
 
             // The module size leaves a 0.1 margin. A rectangle width of 1.1 with 25 modules gives
             // 0.04 per module.
             float size = (float)(BarRect.Width - 0.1) / width;  // module size so the code fits the barcode rectangle
 
-            draw_QRcode(g, width, retstrarr, size);
+            draw_QRcode(g, width, modules, size);
             return true;
         }
 
         public void draw_QRcode(Graphics g, Int32 width, byte[] bytes, float size)
         {
             int i, j;
-            byte[] data;
             SolidBrush pbrush = new SolidBrush(mcolor);
             Pen p = new Pen(mcolor, 0.005f);
 
-            data = bytes;
             for (i = 0; i < width; i++)
             {
                 for (j = 0; j < width; j++)
                 {
-                    RectangleF r = new RectangleF((float)(mBarcode.pt.x + j * size), (float)(mBarcode.pt.y + i * size), (float)size, (float)size);
+                    RectangleF r = new RectangleF((float)(mBarcode.pt.x + j * size), (float)(mBarcode.pt.y + i * size), size, size);
 
                     // Modules are stored row-major, with row i and column j. Only the low bit
                     // marks a dark module, and the other bits are ignored.
-                    if ((data[j + i * width] & 0x01) > 0)
+                    if ((bytes[j + i * width] & 0x01) > 0)
                     {
-                        g.FillRectangle(pbrush, (float)r.Left, (float)r.Top, (float)r.Width, (float)r.Height);
+                        g.FillRectangle(pbrush, r.Left, r.Top, r.Width, r.Height);
                         // The outline slightly enlarges each dark module, so neighbouring modules
                         // overlap rather than leaving seams.
-                        g.DrawRectangle(p, (float)r.Left, (float)r.Top, (float)r.Width, (float)r.Height);
+                        g.DrawRectangle(p, r.Left, r.Top, r.Width, r.Height);
                     }
                 }
             }

@@ -19,32 +19,32 @@ namespace iBarcoder
 
         public override bool drawBarcode(Graphics g)
         {
-            short bbars = 5;
-            short falsen = 0;
+            short barCount = 5;
+            short row = 0;
 
             // Fimb uses row 1 and Fimc uses row 2, each with six bars. Fima uses row 0 with five
             // bars.
             if (mBarcode.type == BarcodeType.Fimb)
             {
-                bbars = 6;
-                falsen = 1;
+                barCount = 6;
+                row = 1;
             }
             if (mBarcode.type == BarcodeType.Fimc)
             {
-                bbars = 6;
-                falsen = 2;
+                barCount = 6;
+                row = 2;
             }
 
             short i;
             // The state is saved so the switch to inches does not leak to the caller's Graphics.
-            System.Drawing.Drawing2D.GraphicsState graphicsstate = g.Save();
+            GraphicsState graphicsstate = g.Save();
             g.PageUnit = GraphicsUnit.Inch;
             g.PageScale = 1f;
             SolidBrush pbrush = new SolidBrush(mcolor);
 
-            for (i = 0; i < bbars; i++)
+            for (i = 0; i < barCount; i++)
             {
-                g.FillRectangle(pbrush, (float)(mBarcode.pt.x + dist[falsen, i] / 300.0), (float)(mBarcode.pt.y), (float)FimBarW, (float)FimHeight);
+                g.FillRectangle(pbrush, (float)(mBarcode.pt.x + dist[row, i] / 300.0), (float)(mBarcode.pt.y), (float)FimBarW, (float)FimHeight);
             }
             g.Restore(graphicsstate);
             return true;
@@ -53,7 +53,7 @@ namespace iBarcoder
         public override MacRect getBarcodeRect(Graphics g)
         {
             MacRect r = new MacRect();
-            r.setRect(-0.05, -0.05, FimHeight + 0.05, FimWidth + 0.05);
+            r.setRect(-gBarRectMargin, -gBarRectMargin, FimHeight + gBarRectMargin, FimWidth + gBarRectMargin);
             return r;
         }
     }

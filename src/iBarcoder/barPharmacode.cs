@@ -26,7 +26,7 @@ namespace iBarcoder
             height = 0.2362204724409449;
             mode = false;
             // Parses at most the first six characters; non-digit data throws here.
-            value = int.Parse((mBarcode.data.Substring(0,(mBarcode.data.Length > 6)?(6):(mBarcode.data.Length))));
+            value = int.Parse(mBarcode.data.Substring(0, mBarcode.data.Length > 6 ? 6 : mBarcode.data.Length));
         }
         public override bool drawBarcode(Graphics g)
         {
@@ -75,11 +75,11 @@ namespace iBarcoder
             // Gap between bars is 1 mm.
             double space = 0.03937007874015748;
 
-            double width_ = ((val % 2 == 1) ? (width + adjust) : (3 * width + adjust));
-            pt.X -= (float)width_;
+            double barWidth = ((val % 2 == 1) ? (width + adjust) : (3 * width + adjust));
+            pt.X -= (float)barWidth;
             
             SolidBrush blackBrush = new SolidBrush(mcolor);
-            g.FillRectangle(blackBrush, (float)pt.X, (float)pt.Y, (float)width_, (float)height);
+            g.FillRectangle(blackBrush, pt.X, pt.Y, (float)barWidth, (float)height);
             
             pt.X -= ((float)space);
 
@@ -89,7 +89,7 @@ namespace iBarcoder
         public override MacRect getBarcodeRect(Graphics g)
         {
             MacRect r = new MacRect();
-            double width_ = 0;
+            double symbolWidth = 0;
             double space = 0.03937007874015748;
             bool isok = false;
             r.height = height;
@@ -100,15 +100,15 @@ namespace iBarcoder
                 {
                     while (t != 0)
                     {
-                        width_ += ((t % 2 == 1) ? (width + adjust) : (3 * width + adjust));
-                        width_ += space;
+                        symbolWidth += ((t % 2 == 1) ? (width + adjust) : (3 * width + adjust));
+                        symbolWidth += space;
                         if (t % 2 == 1)
                             t = (t - 1) / 2;
                         else
                             t = (t - 2) / 2;
                     }
                     // The loop adds a gap after every bar, so the last one is removed.
-                    r.width = width_ - space;
+                    r.width = symbolWidth - space;
                     isok = true;
                 }
             }
@@ -117,14 +117,13 @@ namespace iBarcoder
             }
             if (!isok)
             {
-                Graphics _g = g;
-                GraphicsState transState = _g.Save();
-                _g.PageUnit = GraphicsUnit.Inch;
-                _g.PageScale = 1;
+                GraphicsState transState = g.Save();
+                g.PageUnit = GraphicsUnit.Inch;
+                g.PageScale = 1;
 
                 string txt = getBarMark() + " Incorrect Data, values between 3 and 131070 allowed";
                 r.width = g.MeasureString(txt, mfont).Width;
-                _g.Restore(transState);
+                g.Restore(transState);
             }
 
             // Adds the same 0.1 margin that drawBarcode subtracts when it finds the right edge.

@@ -74,7 +74,7 @@ namespace iBarcoder
 			if( File.Exists( filePath ) )
 			{ 
 				FileStream fs = new FileStream( filePath, FileMode.Open );
-				string line = Resources.AveryA4; // anything
+				string line;
 				StreamReader sr = new StreamReader( fs );
 			
 				// Every line becomes a record, a blank one included, and a line with fewer than 13
