@@ -622,8 +622,7 @@ namespace DrawTools
 			// size comes from the barcode, which Draw writes back into GetRect.
 			get
 			{
-			    RectangleF r = GetRect;
-				return r.Right - GetRect.Left; 
+				return GetRect.Right - GetRect.Left; 
 			}
 			
 			set
@@ -635,8 +634,7 @@ namespace DrawTools
 		{
 			get 
 			{ 
-				RectangleF r = GetRect;
-				return r.Bottom - GetRect.Top; 
+				return GetRect.Bottom - GetRect.Top; 
 			}
 						   
 			set

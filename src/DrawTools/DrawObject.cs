@@ -348,7 +348,7 @@ namespace DrawTools
             float z = drawArea.ZoomF;
 
             // Create a rectangle around the handle.
-            return new RectangleF(point.X - 3/z, point.Y - 3/z, (float)6/z, (float)6/z);
+            return new RectangleF(point.X - 3/z, point.Y - 3/z, 6/z, 6/z);
         }
 
         /// <summary>
@@ -357,7 +357,7 @@ namespace DrawTools
         /// <returns></returns>
         virtual public RectangleF GetRectangle()
         {
-            return (RectangleF)new Rectangle();
+            return new Rectangle();
         }
 
         /// <summary>
@@ -543,13 +543,10 @@ namespace DrawTools
         }
         virtual public void LoadFromStream(SerializationInfo info,int orderNumber)
         {
-			int a;
 			// GetInt32 throws SerializationException when a key is absent, so a file written
 			// without these entries fails to load here.
-			a = info.GetInt32( string.Format(CultureInfo.InvariantCulture,"{0}{1}{2}",entryColor,orderNumber,bkgrndColor) );
-			bgColor = Color.FromArgb(a);
-			a = info.GetInt32( string.Format(CultureInfo.InvariantCulture,"{0}{1}{2}",entryColor,orderNumber,foreColor) );
-			Color = Color.FromArgb(a);
+			bgColor = Color.FromArgb( info.GetInt32( string.Format(CultureInfo.InvariantCulture,"{0}{1}{2}",entryColor,orderNumber,bkgrndColor) ) );
+			Color = Color.FromArgb( info.GetInt32( string.Format(CultureInfo.InvariantCulture,"{0}{1}{2}",entryColor,orderNumber,foreColor) ) );
 			PenWidth = info.GetInt32( string.Format(CultureInfo.InvariantCulture,"{0}{1}",entryPenWidth,orderNumber) );
         }
 
@@ -610,70 +607,70 @@ namespace DrawTools
         /// <returns>Point transformed using scaling</returns>
         public PointF Point2Scale(PointF pt)
 		{
-            PointF ptf = new PointF( (float)pt.X, (float)pt.Y );
+            PointF scaled = new PointF( pt.X, pt.Y );
 			
 			if (drawArea != null)
 			{
-                ptf.X = (float)drawArea.X2Scale(pt.X);
-                ptf.Y = (float)drawArea.Y2Scale(pt.Y);
+                scaled.X = (float)drawArea.X2Scale(pt.X);
+                scaled.Y = (float)drawArea.Y2Scale(pt.Y);
 			}
-			return ptf;
+			return scaled;
 		}
 
         /// <summary>
         /// Transform Point unscaled coordinate from Point scaled coordinate.
         /// </summary>
-        /// <param name="ptf">Point to be transformed removing scaling</param>
+        /// <param name="pt">Point to be transformed removing scaling</param>
         /// <returns>Point transformed removing scaling</returns>
-        public PointF Point2UnScale(PointF ptf)
+        public PointF Point2UnScale(PointF pt)
         {
-            PointF ptf1 = new PointF(ptf.X, ptf.Y);
+            PointF unscaled = new PointF(pt.X, pt.Y);
 
             if (drawArea != null)
             {
-                ptf1.X = (float)drawArea.X2UnScale(ptf.X);
-                ptf1.Y = (float)drawArea.Y2UnScale(ptf.Y);
+                unscaled.X = (float)drawArea.X2UnScale(pt.X);
+                unscaled.Y = (float)drawArea.Y2UnScale(pt.Y);
             }
-            return ptf1;
+            return unscaled;
         }
 
         /// <summary>
 		/// Transform Rectangle scaled coordinate from Rectangle unscaled coordinate.
         /// </summary>
-        /// <param name="pt">Rectangle to be transformed using scaling</param>
+        /// <param name="rect">Rectangle to be transformed using scaling</param>
         /// <returns>Rectangle transformed using scaling</returns>
-        public RectangleF Rect2Scale(RectangleF pt)
+        public RectangleF Rect2Scale(RectangleF rect)
 		{
-            RectangleF ptf = new RectangleF( (float)pt.X, (float)pt.Y, (float)pt.Width, (float)pt.Height );
+            RectangleF scaled = new RectangleF( rect.X, rect.Y, rect.Width, rect.Height );
 			
 			if (drawArea != null)
 			{
-                ptf.X = (float)drawArea.X2Scale(pt.X);
-                ptf.Y = (float)drawArea.Y2Scale(pt.Y);
+                scaled.X = (float)drawArea.X2Scale(rect.X);
+                scaled.Y = (float)drawArea.Y2Scale(rect.Y);
                 // Width and height go through the same per-axis transforms as X and Y.
-                ptf.Width = (float)drawArea.X2Scale(pt.Width);
-                ptf.Height = (float)drawArea.Y2Scale(pt.Height);
+                scaled.Width = (float)drawArea.X2Scale(rect.Width);
+                scaled.Height = (float)drawArea.Y2Scale(rect.Height);
             }
-			return ptf;
+			return scaled;
 		}
 
         /// <summary>
         /// Transform Rectangle unscaled coordinate from Rectangle scaled coordinate.
         /// </summary>
-        /// <param name="ptf">Rectangle to be transformed removing scaling</param>
+        /// <param name="rect">Rectangle to be transformed removing scaling</param>
         /// <returns>Rectangle transformed removing scaling</returns>
-        public RectangleF Rect2UnScale(RectangleF ptf)
+        public RectangleF Rect2UnScale(RectangleF rect)
         {
-            RectangleF ptf1 = new RectangleF(ptf.X, ptf.Y, ptf.Width, ptf.Height);
+            RectangleF unscaled = new RectangleF(rect.X, rect.Y, rect.Width, rect.Height);
 
             if (drawArea != null)
             {
-                ptf1.X = (float)drawArea.X2UnScale(ptf.X);
-                ptf1.Y = (float)drawArea.Y2UnScale(ptf.Y);
-                ptf1.Width = (float)drawArea.X2UnScale(ptf.Width);
-                ptf1.Height = (float)drawArea.Y2UnScale(ptf.Height);
+                unscaled.X = (float)drawArea.X2UnScale(rect.X);
+                unscaled.Y = (float)drawArea.Y2UnScale(rect.Y);
+                unscaled.Width = (float)drawArea.X2UnScale(rect.Width);
+                unscaled.Height = (float)drawArea.Y2UnScale(rect.Height);
             }
-            return ptf1;
+            return unscaled;
         }
 
 

@@ -30,12 +30,6 @@ namespace DrawTools
         // Constructs a GraphicsList object from a serialized stream.
         protected GraphicsList(SerializationInfo info, StreamingContext context)
         {
-
-
-            Assembly assbly = System.Reflection.Assembly.GetEntryAssembly();
-            System.Reflection.AssemblyName name = assbly.GetName();
-            Version ver = name.Version;
-
             // Reset to 0 first so that a file saved without version entries reads as version 0.0
             // rather than keeping the version of the previously loaded file. GetInt32 throws when
             // an entry is absent, which the empty catch absorbs.
@@ -76,9 +70,7 @@ namespace DrawTools
         [SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            Assembly assbly = System.Reflection.Assembly.GetEntryAssembly();
-            System.Reflection.AssemblyName name = assbly.GetName();
-            Version ver = name.Version;
+            Version ver = Assembly.GetEntryAssembly().GetName().Version;
             // The running program's major and minor version are stored, not those of the file it
             // was loaded from.
             info.AddValue("VerMajor", ver.Major);
@@ -108,9 +100,9 @@ namespace DrawTools
 		{
 			// Returns true when the list held any objects before clearing, false when it was
 			// already empty.
-			bool wasEmpty = graphicsList.Count > 0;
+			bool hadObjects = graphicsList.Count > 0;
 			graphicsList.Clear();
-			return wasEmpty;
+			return hadObjects;
 		}
 		public int Count
 		{
@@ -210,7 +202,7 @@ namespace DrawTools
 			return objects;
 		}
 
-        public DrawObject[] GetSelectedObjectsClone(object value,string zLabel)
+        public DrawObject[] GetSelectedObjectsClone(object value,string label)
         {
             int counter = 0;
             DrawObject[] objects = new DrawObject[SelectionCount];
@@ -232,7 +224,7 @@ namespace DrawTools
                         // The clone takes the new value while the live object keeps the old one.
                         // The value must be of the type the label expects, or the cast throws; an
                         // unknown label leaves the clone unchanged.
-                        switch (zLabel)
+                        switch (label)
                         {
                             case "Color":
                                 objects[counter].Color = (Color)value;
@@ -438,9 +430,9 @@ namespace DrawTools
                         }
                         else if (command is PenWidthFramesCommand)
                         {
-                            int i1 = objects[j].ClonableFrom.PenWidth;
+                            int penWidth = objects[j].ClonableFrom.PenWidth;
                             objects[j].ClonableFrom.PenWidth = objects[j].PenWidth;
-                            objects[j].PenWidth = i1;
+                            objects[j].PenWidth = penWidth;
                             break;
                         }
                         break;
@@ -471,9 +463,9 @@ namespace DrawTools
                         // be applied again to redo. An unknown label is skipped.
                         System.Reflection.PropertyInfo property = o.GetType().GetProperty(command.Label);
                         if (property == null) break;
-                        object tempo = command.Value;
+                        object value = command.Value;
                         command.Value = property.GetValue(o, new object[0]);
-                        property.SetValue(o, tempo, new object[0]);
+                        property.SetValue(o, value, new object[0]);
 
                         break;
                     }
@@ -496,9 +488,9 @@ namespace DrawTools
                     {
                         if (objects[j].ClonableFrom == null) break;
 
-                        StringAlignment it = ((DrawRectangle)objects[j].ClonableFrom).VerticalAlignment;
+                        StringAlignment alignment = ((DrawRectangle)objects[j].ClonableFrom).VerticalAlignment;
                         ((DrawRectangle)objects[j].ClonableFrom).VerticalAlignment = ((DrawRectangle)objects[j]).VerticalAlignment;
-                        ((DrawRectangle)objects[j]).VerticalAlignment = it;
+                        ((DrawRectangle)objects[j]).VerticalAlignment = alignment;
                         break;
                     }
                 }
@@ -520,9 +512,9 @@ namespace DrawTools
                     {
                         if (objects[j].ClonableFrom == null) break;
 
-                        StringAlignment it = ((DrawRectangle)objects[j].ClonableFrom).HorizontalAlignment;
+                        StringAlignment alignment = ((DrawRectangle)objects[j].ClonableFrom).HorizontalAlignment;
                         ((DrawRectangle)objects[j].ClonableFrom).HorizontalAlignment = ((DrawRectangle)objects[j]).HorizontalAlignment;
-                        ((DrawRectangle)objects[j]).HorizontalAlignment = it;
+                        ((DrawRectangle)objects[j]).HorizontalAlignment = alignment;
                         break;
                     }
                 }

@@ -66,7 +66,7 @@ namespace DrawTools
 					data = 	counter.preamble + counter.startNumber.Substring( 0, k ) + data + counter.postamble;
 				}
 				else if ( data.Length > counter.startNumber.Length ) {
-					int k = (int)(data.Length - counter.startNumber.Length); 
+					int k = data.Length - counter.startNumber.Length; 
 					data = 	counter.preamble + data.Substring( k ) + counter.postamble;
 				}
 			}

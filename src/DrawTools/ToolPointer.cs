@@ -162,8 +162,7 @@ namespace DrawTools
 			if( selectMode == SelectionMode.Size && resizedObject != null )
 			{
 				PointF ptf=pt;
-				RectangleF rf = resizedObject.GetRectangle();
-				RectangleF rfPrev = new RectangleF(rf.X, rf.Y, rf.Width, rf.Height);
+				RectangleF rfPrev = resizedObject.GetRectangle();
 				Point ptCenter = new Point((int)(rfPrev.X + rfPrev.Width / 2), (int)(rfPrev.Y + rfPrev.Height / 2));
 				// For a rotated object, the pointer is rotated back into the object's unrotated
 				// frame before the handle moves.
@@ -178,19 +177,15 @@ namespace DrawTools
 				{
 					PointF pt2 = Misc.Utils.RotatePoint(rfPrev.Location, ptCenter, resizedObject.Angle);
 					RectangleF curRect = resizedObject.GetRectangle();
-					RectangleF curRect2 = new RectangleF(curRect.X, curRect.Y, curRect.Width, curRect.Height);
-					Point curCenter = new Point((int)(curRect2.X + curRect2.Width / 2), (int)(curRect2.Y + curRect2.Height / 2));
+					Point curCenter = new Point((int)(curRect.X + curRect.Width / 2), (int)(curRect.Y + curRect.Height / 2));
 					PointF pt3 = Misc.Utils.RotatePoint(rfPrev.Location, curCenter, resizedObject.Angle);
 					resizedObject.Move ( pt2.X - pt3.X , pt2.Y - pt3.Y );
 				}
 				drawArea.InvalidateArea();
 			}
-			Panel ph = (Panel)drawArea.Parent;
 			if( selectMode == SelectionMode.Move ) 
 			{
 				int n = drawArea.GraphicsList.SelectionCount;
-				Point pt_ = ph.AutoScrollPosition;
-				Rectangle rc = ph.ClientRectangle;
 				for( int i=0; i < n; i++ ) 
 					drawArea.GraphicsList.GetSelectedObject(i).Move( ox, oy );
 

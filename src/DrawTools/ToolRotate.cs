@@ -47,9 +47,6 @@ namespace DrawTools
         {
            drawArea.Cursor = Cursor;
 
-           float tmpx = drawArea.X2L(e.X);
-           float tmpy = drawArea.Y2L(e.Y);
-
             // If the mouse button is up, there's nothing to do
             if (e.Button == MouseButtons.Left)
             {
@@ -74,7 +71,7 @@ namespace DrawTools
             if (drawArea.GraphicsList.SelectionCount > 0)
             {
                 /* get the new mouse location */
-                PointF finalPoint = new PointF((float)drawArea.X2L(e.X), (float)drawArea.Y2L(e.Y));
+                PointF finalPoint = new PointF(drawArea.X2L(e.X), drawArea.Y2L(e.Y));
 
                 /* get the drag-start location */
                 PointF firstPoint = new PointF(x, y);
@@ -86,23 +83,23 @@ namespace DrawTools
                  if (!selectedRectangle.IsEmpty)
                  {
                      /* find the center of the object */
-                     PointF center = new PointF((float)(selectedRectangle.X) + (int)(selectedRectangle.Width / 2),
-                            (float)(selectedRectangle.Y) + (int)(selectedRectangle.Height / 2));
+                     PointF center = new PointF(selectedRectangle.X + (int)(selectedRectangle.Width / 2),
+                            selectedRectangle.Y + (int)(selectedRectangle.Height / 2));
 
                      /* only track drags if the mouse has moved enough */
                      if (finalPoint != firstPoint)
                      {
-                         double ftmpang1 = 0, ftmpang2 = 0;
+                         double startAngle = 0, currentAngle = 0;
                          // adjust rotation angle to new cursor position.
 
-                         Utils.GetAngleLenP(firstPoint, center, ref ftmpang1);
-                         Utils.GetAngleLenP(finalPoint, center, ref ftmpang2); 
+                         Utils.GetAngleLenP(firstPoint, center, ref startAngle);
+                         Utils.GetAngleLenP(finalPoint, center, ref currentAngle); 
 
                          // The object turns by start angle minus current angle, in whatever unit
                          // GetAngleLenP returns.
-                         ftmpang1 = ftmpang1 - ftmpang2;
+                         startAngle = startAngle - currentAngle;
 
-                         drawArea.GraphicsList.GetSelectedObject(0).rotateByMovingKnob(ftmpang1);
+                         drawArea.GraphicsList.GetSelectedObject(0).rotateByMovingKnob(startAngle);
 
                          // The start point moves to the current point, so each move applies only
                          // the increment since the previous event, not the total from mouse down.
